@@ -39,7 +39,7 @@ public class GMA : MonoBehaviour
 		rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
 		// In the other branch no request is made, and marking the reward as already shown sends
 		// the first ShowRewardBasedVideo call to the last branch, which starts the first load.
-		if (!Unity.Lang.Utils.isC4Mod())
+		if (!GameController.instance.global.LUnB)
 		{
 			LoadRewardBasedVideo();
 		}

@@ -410,7 +410,7 @@ public class GameController : MonoBehaviour
 		}
 
 		//set screen orientation
-		if (instance.global.screenOrientation != Orientation.NoDifference) {
+		if (instance.global.screenOrientation != Orientation.Auto) {
 			switch (instance.global.screenOrientation) {
 			case Orientation.LandscapeLeft:
 				Screen.orientation = ScreenOrientation.LandscapeLeft;
@@ -440,7 +440,7 @@ public class GameController : MonoBehaviour
 				global.rocketSkin = RocketSkin.UsualSkin;
 			}
 		} else if (global.rocketSkin == RocketSkin.TelekineticSkin) {
-			if (!Unity.Lang.Utils.isC4Mod ()) {
+			if (!global.TSB) {
 				global.rocketSkin = RocketSkin.UsualSkin;
 			}
 		}
@@ -715,13 +715,13 @@ public class GameController : MonoBehaviour
 						}
 					}
 				}
-				// Outside C4 mode, a locked next level needs an unlock credit. With none left the
+				// Unless the campaign is bought, a locked next level needs an unlock credit. With none left the
 				// unlock panel opens and loading stops. Otherwise one credit is spent and the
 				// level id is saved.
-				if (!Unity.Lang.Utils.isC4Mod () && !instance.global.unLId.Contains (instance.getResourceLabyrinthLevelName (nextLevelPack.id, nextLevel.id)) && instance.global.canUnL <= 0) {
+				if (!instance.global.LUnB && !instance.global.unLId.Contains (instance.getResourceLabyrinthLevelName (nextLevelPack.id, nextLevel.id)) && instance.global.canUnL <= 0) {
 					this.ToolCanvas.ActivateUnlockLevelPanelInGame ();
 					return false;
-				} else if (!Unity.Lang.Utils.isC4Mod () && !instance.global.unLId.Contains (instance.getResourceLabyrinthLevelName (nextLevelPack.id, nextLevel.id)) && instance.global.canUnL > 0) {
+				} else if (!instance.global.LUnB && !instance.global.unLId.Contains (instance.getResourceLabyrinthLevelName (nextLevelPack.id, nextLevel.id)) && instance.global.canUnL > 0) {
 					instance.global.canUnL--;
 					instance.global.unLId.Add (instance.getResourceLabyrinthLevelName (nextLevelPack.id, nextLevel.id));
 					Global.Save (global, true);

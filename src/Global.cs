@@ -79,8 +79,8 @@ public class Global
 	}
 
 	private static int shift = 45;
-	private static string globalFileName = "s.ser";
-	private static string globalBackupFileName = "sb.ser";
+	private static string globalFileName = "/s.ser";
+	private static string globalBackupFileName = "/sb.ser";
 	private static int version = 2;
 
 	/// <summary>

@@ -536,6 +536,43 @@ public class SettingsPanelScript : MonoBehaviour
         }
     }
 
+    public void LanguageEnButtonTouched()
+    {
+        SetLanguage(Language.EN);
+    }
+
+    public void LanguageRuButtonTouched()
+    {
+        SetLanguage(Language.RU);
+    }
+
+    public void LanguageDeButtonTouched()
+    {
+        SetLanguage(Language.DE);
+    }
+
+    /// <summary>
+    /// Reloads the strings of the chosen language, rebuilds the level list (its names are
+    /// localized) and relabels this panel.
+    /// </summary>
+    private void SetLanguage(Language language)
+    {
+        GameController.instance.global.language = language;
+        L.init(GameController.instance.global.language);
+        GameController.instance.SetLevels();
+        setStrings();
+        MusicManager.instance.audioClick.Play();
+        if (GameController.instance.globalLoaded)
+        {
+            Global.Save(GameController.instance.global, true);
+        }
+    }
+
+    public void RestorePurchasesButtonTouched()
+    {
+        GameController.instance.purchaser.RestorePurchases();
+    }
+
     /// <summary>
     /// Saves without the globalLoaded check used by the other handlers. Copies the live
     /// antialiasing level into global first, since the dropdown handler changes it without storing

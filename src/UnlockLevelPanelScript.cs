@@ -114,7 +114,7 @@ public class UnlockLevelPanelScript : MonoBehaviour
 #if UNITY_WINRT
 #else
         metric += " !UNITY_WINRT";
-        GameController.instance.gaLogEvent("NextLevelUnlock", metric);
+        GameController.instance.gaLogEvent("NextLevelUnlock", metric, string.Empty, 1);
 #endif
         levelListItemScript.SetUnlockLevelPanel(false);
     }
@@ -122,7 +122,7 @@ public class UnlockLevelPanelScript : MonoBehaviour
     public void ShowVideoButtonClicked()
     {
         GameController.instance.ShowRewardVideo();
-        GameController.instance.gaLogEvent("RewardVideo", "Show called from level choosing");
+        GameController.instance.gaLogEvent("RewardVideo", "Show called from level choosing", string.Empty, 1);
     }
 
     public void UnlockCampaignButtonClicked()

@@ -1,4 +1,3 @@
-using Unity.Lang;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>
@@ -45,6 +44,39 @@ public class WorkshopPanelScript : MonoBehaviour {
         BuyTelekineticButton.gameObject.SetActive(false);
     }
 
+    public void UsualSkinButtonClicked()
+    {
+        ChooseSkin(RocketSkin.UsualSkin, true);
+    }
+
+    public void CosmicSkinButtonClicked()
+    {
+        ChooseSkin(RocketSkin.CosmicSkin, RocketScript.RequirementsForCosmicSkinAreMet());
+    }
+
+    public void TelekineticSkinButtonClicked()
+    {
+        ChooseSkin(RocketSkin.TelekineticSkin, GameController.instance.global.TSB);
+    }
+
+    /// <summary>
+    /// Any skin is shown on the workshop rocket, but it is kept in the settings only when allowed,
+    /// by the same rule as at start-up.
+    /// </summary>
+    private void ChooseSkin(RocketSkin rocketSkin, bool allowed)
+    {
+        chosenRocketType = rocketSkin;
+        GameController.instance.RecreateRocket(rocketSkin);
+        GameController.instance.SetRocketForWorkshopScreen();
+        setButtons();
+
+        if (allowed)
+        {
+            GameController.instance.global.rocketSkin = rocketSkin;
+            Global.Save(GameController.instance.global, true);
+        }
+    }
+
     public void setButtons() {
         // Green (80, 255, 80) marks the chosen skin. All other skins are white.
         Color greenColor = new Color(80f/255f, 1f, 80f/255f, 1),
@@ -56,7 +88,7 @@ public class WorkshopPanelScript : MonoBehaviour {
         BuyTelekineticButton.gameObject.SetActive(false);
 
         // USUAL
-        if (chosenRocketType == RocketSkin.BasicSkin) 
+        if (chosenRocketType == RocketSkin.UsualSkin) 
         {
             usualSkinButton.GetComponent<Image>().color = greenColor;
         }
@@ -85,8 +117,8 @@ public class WorkshopPanelScript : MonoBehaviour {
         {
             telekineticSkinButton.GetComponent<Image>().color = greenColor;
 
-            // The buy button appears only when Utils.isC4Mod() is false.
-            if (!Utils.isC4Mod())
+            // The buy button appears only when global.TSB is false.
+            if (!GameController.instance.global.TSB)
             {
                 BuyTelekineticButton.gameObject.SetActive(true);
             }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using Unity.Lang;
 
 namespace CompleteProject
 {
@@ -191,7 +190,7 @@ namespace CompleteProject
 
                 if (reUnlockCampaign != null && reUnlockCampaign.hasReceipt)
                 {
-                    if (!Utils.isC4Mod()) {
+                    if (!GameController.instance.global.LUnB) {
                         GameController.instance.global.LUnB = true;
                         Global.Save(GameController.instance.global, true);
 
@@ -202,7 +201,7 @@ namespace CompleteProject
                         }
                     }
                 }
-                else if (Utils.isC4Mod()) {
+                else if (GameController.instance.global.LUnB) {
                     GameController.instance.global.LUnB = false;
                     Global.Save(GameController.instance.global, true);
                     Toast.ShowAppend(L.unlockCampaignCancelled, 5f);
@@ -212,7 +211,7 @@ namespace CompleteProject
 
                 if (reTelekineticSkin != null && reTelekineticSkin.hasReceipt)
                 {
-                    if (!Utils.isC4Mod()) {
+                    if (!GameController.instance.global.TSB) {
                         GameController.instance.global.TSB = true;
                         Global.Save(GameController.instance.global, true);
                         Toast.ShowAppend(L.telekineticSkinBought, 5f);
@@ -222,7 +221,7 @@ namespace CompleteProject
                         }
                     }
                 }
-                else if (Utils.isC4Mod()){
+                else if (GameController.instance.global.TSB){
                     GameController.instance.global.TSB = false;
                     Global.Save(GameController.instance.global, true);
                     Toast.ShowAppend(L.telekineticSkinCancelled, 5f);

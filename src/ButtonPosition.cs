@@ -1,0 +1,7 @@
+public enum ButtonPosition
+{
+	BottomLeft,
+	BottomRight,
+	TopLeft,
+	TopRight,
+}

@@ -1,0 +1,8 @@
+public enum Orientation
+{
+	Auto,
+	Portrait,
+	PortraitUpsideDown,
+	LandscapeLeft,
+	LandscapeRight,
+}

@@ -1,0 +1,6 @@
+public enum RocketSkin
+{
+	UsualSkin,
+	CosmicSkin,
+	TelekineticSkin,
+}

@@ -1,0 +1,11 @@
+public enum ScreenType
+{
+	MainMenuScreen,
+	PlayScreen,
+	PlayPausedScreen,
+	WorkshopScreen,
+	SettingsScreen,
+	AboutScreen,
+	LevelPacksScreen,
+	LevelsScreen,
+}

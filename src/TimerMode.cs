@@ -1,0 +1,6 @@
+public enum TimerMode
+{
+	OnReplays,
+	Always,
+	Never,
+}
