@@ -1,6 +1,6 @@
 // The player's input as text commands, one a line, and what the screen shows as printed lines. Each command is
 // echoed ("> frames 5"), then what it changed on the screen: every active Text that appeared or changed since the
-// previous command, as "NAME: text". "screen" prints the whole screen.
+// previous command, as "NAME: text", and "NAME (gone)" for each that went. "screen" prints the whole screen.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -32,6 +32,9 @@ public class Commands
 		}
 		if (words [0] != "screen") {
 			PrintChanges (output);
+		}
+		if (Engine.QuitRequested) {
+			output.WriteLine ("(the game quit)");
 		}
 		output.Flush ();
 		return ok;
@@ -253,6 +256,11 @@ public class Commands
 			string before;
 			if (!shown.TryGetValue (kv.Key, out before) || before != kv.Value) {
 				output.WriteLine (kv.Key + ": " + kv.Value);
+			}
+		}
+		foreach (string name in shown.Keys) {
+			if (!now.ContainsKey (name)) {
+				output.WriteLine (name + " (gone)");
 			}
 		}
 		shown = now;

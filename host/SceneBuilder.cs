@@ -114,7 +114,7 @@ public static class SceneBuilder
 
 			// The scene, in the order the scene file holds it: music first (GameController's Awake uses it).
 			EventSystemObject ();
-			MusicManager music = MusicManagerObject ();
+			MusicManagerObject ();
 			GameController gc = GameControllerObject ();
 			return gc;
 		}
@@ -731,9 +731,9 @@ public static class SceneBuilder
 			s.AntialiasingText = TextObj ("AntialiasingText", t, string.Empty, 0);
 			s.AntialiasingDropdown = DropdownObj ("AntialiasingDropdown", t, s, "AntialiasingDropdownValueChangedHandler", 0, "Off", "2x", "4x", "8x");
 			s.TimerText = TextObj ("TimerText", t, string.Empty, -40);
-			s.TimerDropdown = DropdownObj ("TimerDropdown", t, s, "TimerDropdownValueChangedHandler", -40, string.Empty, string.Empty, string.Empty);
+			s.TimerDropdown = DropdownObj ("TimerDropdown", t, s, "TimerDropdownValueChangedHandler", -40, "On replays", "Always", "Never");
 			s.OrientationText = TextObj ("OrientationText", t, string.Empty, -80);
-			s.OrientationDropdown = DropdownObj ("OrientationDropdown", t, s, "OrientationDropdownValueChangedHandler", -80, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+			s.OrientationDropdown = DropdownObj ("OrientationDropdown", t, s, "OrientationDropdownValueChangedHandler", -80, "Auto", "Portrait", "Portrait upside down", "Landscape left", "Landscape right");
 			s.PausePositionText = TextObj ("PausePositionText", t, string.Empty, -120);
 			s.PausePositionButton = ButtonObj ("PausePositionButton", t, s, "SetPausePositionButtonTouched", string.Empty, -120);
 			s.DebugButton = ButtonObj ("DebugButton", t, s, "DebugButtonTouched", string.Empty, -160);
@@ -748,6 +748,7 @@ public static class SceneBuilder
 			Slider slider = go.AddComponent<Slider> ();
 			slider.minValue = 0;
 			slider.maxValue = 1;
+			slider.value = 1;
 			slider.onValueChanged.AddPersistentListener (target, method);
 			return slider;
 		}
@@ -760,7 +761,7 @@ public static class SceneBuilder
 			GameObject go = UI (name, parent, 400, 60, 300, y);
 			ImageOn (go);
 			Dropdown dropdown = go.AddComponent<Dropdown> ();
-			TextObj (name + "Caption", go.transform, options [0]);
+			dropdown.captionText = TextObj (name + "Caption", go.transform, options [0]);
 			foreach (string option in options) {
 				dropdown.options.Add (new Dropdown.OptionData (option));
 			}
@@ -784,28 +785,15 @@ public static class SceneBuilder
 			WorkshopPanelScript w = panel.AddComponent<WorkshopPanelScript> ();
 			w.titleText = TextObj ("WorkshopTitleText", t, string.Empty, 400);
 			w.rocketSkinText = TextObj ("RocketSkinText", t, string.Empty, 300);
-			w.usualSkinButton = ButtonObj ("UsualSkinButton", t, w, WorkshopHandler ("Usual"), null, 200);
+			w.usualSkinButton = ButtonObj ("UsualSkinButton", t, w, "UsualSkinButtonClicked", null, 200);
 			w.usualSkinText = TextObj ("UsualSkinText", w.usualSkinButton.transform);
-			w.cosmicSkinButton = ButtonObj ("CosmicSkinButton", t, w, WorkshopHandler ("Cosmic"), null, 80);
+			w.cosmicSkinButton = ButtonObj ("CosmicSkinButton", t, w, "CosmicSkinButtonClicked", null, 80);
 			w.cosmicSkinText = TextObj ("CosmicSkinText", w.cosmicSkinButton.transform);
-			w.telekineticSkinButton = ButtonObj ("TelekineticSkinButton", t, w, WorkshopHandler ("Telekinetic"), null, -40);
+			w.telekineticSkinButton = ButtonObj ("TelekineticSkinButton", t, w, "TelekineticSkinButtonClicked", null, -40);
 			w.telekineticSkinText = TextObj ("TelekineticSkinText", w.telekineticSkinButton.transform);
 			w.CosmicSkinRequirementsText = TextObj ("CosmicSkinRequirementsText", t, string.Empty, -160);
 			w.BuyTelekineticButton = ButtonObj ("BuyTelekineticButton", t, w, "BuyTelekineticSkinButtonClicked", string.Empty, -280);
 			return panel;
-		}
-
-		/// <summary>
-		/// The workshop's skin handler for one skin: the panel's public parameterless method that names it.
-		/// </summary>
-		static string WorkshopHandler(string skin)
-		{
-			foreach (MethodInfo m in typeof(WorkshopPanelScript).GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
-				if (m.GetParameters ().Length == 0 && m.Name.Contains (skin) && m.Name.Contains ("Skin") && !m.Name.StartsWith ("Buy")) {
-					return m.Name;
-				}
-			}
-			return skin + "SkinButtonTouched";
 		}
 
 		GameObject PausePanel()
@@ -1126,7 +1114,7 @@ public static class SceneBuilder
 			muzzle.flashTime = 0.05f;
 			cannon.muzzleFlash = muzzle;
 			cannon.delay = 1f;
-			cannon.timeBetweenShots = 2f;
+			cannon.timeBetweenShots = 3f;
 			cannon.muzzleVelocity = 12f;
 			GameObject cannonFloor = Obj ("CannonFloor", t, -50, -2);
 			Box (cannonFloor, 30, 1);

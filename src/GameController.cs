@@ -401,7 +401,7 @@ public class GameController : MonoBehaviour
 		purchaser.Setup ();
 		gma = GetComponent<GMA> ();
 		gma.init ();
-		instance.FPSCounter.SetActive (instance.isDebug);
+		instance.FPSCounter.SetActive (instance.isDebug || global.showFPS);
 		setActiveSoundAndMusicAccordingToSettings ();
 		ToolCanvas.setMainMenuScreen (true);
 		SetBackground (global.activeBckg);

@@ -423,7 +423,7 @@ public class ToolCanvasScript : MonoBehaviour
 	private void SetHardcoreButton ()
 	{
 		string state = GameController.instance.global.hardcore ? L.on : L.off;
-		HardcoreButton.GetComponentInChildren<Text> ().text = GameController.FirstLetterToUpper (L.hardcoreMode) + " " + state.ToUpper ();
+		HardcoreButton.GetComponentInChildren<Text> (true).text = GameController.FirstLetterToUpper (L.hardcoreMode) + " " + state.ToUpper ();
 	}
 
 	public void CloseHardcoreModeDescriptionPanel ()

@@ -195,14 +195,17 @@ namespace UnityEngine.UI {
 
 		public List<OptionData> options = new List<OptionData>();
 		public UnityEvent<int> onValueChanged = new UnityEvent<int>();
+		public Text captionText;
 		int m_Value;
 
-		// Kept within the options (ignored while there are none); onValueChanged fires when it changes.
+		// Kept within the options (ignored while there are none); the caption shows the chosen option and
+		// onValueChanged fires when it changes.
 		public int value {
 			get { return m_Value; }
 			set {
 				if (value == m_Value || options.Count == 0) return;
 				m_Value = Mathf.Clamp(value, 0, options.Count - 1);
+				if (captionText != null) captionText.text = options[m_Value].text;
 				onValueChanged.Invoke(m_Value);
 			}
 		}
