@@ -74,14 +74,20 @@ namespace GoogleMobileAds.Api
 			}
 		}
 
-		protected void RaiseOpening()
+		public bool IsLoaded()
 		{
-			if (OnAdOpening != null)
-				OnAdOpening(this, EventArgs.Empty);
+			return loaded;
 		}
 
-		protected void RaiseClosed()
+		// A loaded ad is shown once: it opens, gives what it gives and is closed by the player at once.
+		protected void ShowOnce(Action whileOpen)
 		{
+			if (!loaded)
+				return;
+			loaded = false;
+			if (OnAdOpening != null)
+				OnAdOpening(this, EventArgs.Empty);
+			whileOpen();
 			if (OnAdClosed != null)
 				OnAdClosed(this, EventArgs.Empty);
 		}
@@ -133,19 +139,9 @@ namespace GoogleMobileAds.Api
 			Load(request);
 		}
 
-		public bool IsLoaded()
-		{
-			return loaded;
-		}
-
-		// An ad is shown once; it opens and is closed by the player at once.
 		public void Show()
 		{
-			if (!loaded)
-				return;
-			loaded = false;
-			RaiseOpening();
-			RaiseClosed();
+			ShowOnce(() => { });
 		}
 	}
 
@@ -175,21 +171,13 @@ namespace GoogleMobileAds.Api
 			Load(request);
 		}
 
-		public bool IsLoaded()
-		{
-			return loaded;
-		}
-
-		// The video is watched to the end: opening, one reward, closing.
+		// The video is watched to the end: one reward while it is open.
 		public void Show()
 		{
-			if (!loaded)
-				return;
-			loaded = false;
-			RaiseOpening();
-			if (OnAdRewarded != null)
-				OnAdRewarded(this, new Reward { Type = "level unlock", Amount = 1 });
-			RaiseClosed();
+			ShowOnce(() => {
+				if (OnAdRewarded != null)
+					OnAdRewarded(this, new Reward { Type = "level unlock", Amount = 1 });
+			});
 		}
 	}
 }
