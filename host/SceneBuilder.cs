@@ -46,10 +46,6 @@ public static class SceneBuilder
 		HostPointer.Clear ();
 		MusicManager.instance = null;
 		EventSystem.current = null;
-		QualitySettings.antiAliasing = 0;
-		RenderSettings.ambientLight = new Color (0, 0, 0, 1);
-		Screen.orientation = ScreenOrientation.LandscapeLeft;
-		Time.timeScale = 1;
 		SetStatic (typeof(Toast), "initialized", false);
 		SetStatic (typeof(Toast), "hidden", false);
 		SetStatic (typeof(Toast), "updateInCoroutine", false);
@@ -98,10 +94,9 @@ public static class SceneBuilder
 		public GameController BuildAll()
 		{
 			// Shared assets and the prefabs that do not point into the scene.
-			AudioMixer enginesMixer = new AudioMixer { name = "EnginesMixer" };
-			enginesOff = Snapshot ("EnginesOff", enginesMixer);
-			oneEngineOn = Snapshot ("OneEngineOn", enginesMixer);
-			twoEnginesOn = Snapshot ("TwoEnginesOn", enginesMixer);
+			enginesOff = Snapshot ("EnginesOff");
+			oneEngineOn = Snapshot ("OneEngineOn");
+			twoEnginesOn = Snapshot ("TwoEnginesOn");
 			explosionPrefab = Prefab (ParticlesObject ("Explosion", null, 0, 0));
 			GameObject burning = ParticlesObject ("BurningWithSmoke", null, 0, 0);
 			burning.AddComponent<FollowObject> ();
@@ -154,9 +149,9 @@ public static class SceneBuilder
 			return new Material (Shader.Find ("Sprites/Default")) { name = name };
 		}
 
-		static AudioMixerSnapshot Snapshot(string name, AudioMixer mixer)
+		static AudioMixerSnapshot Snapshot(string name)
 		{
-			return new AudioMixerSnapshot { name = name, audioMixer = mixer };
+			return new AudioMixerSnapshot { name = name };
 		}
 
 		static Text TextObj(string name, Transform parent, string text = "", float y = 0)
@@ -261,13 +256,13 @@ public static class SceneBuilder
 			AudioMixer musicMixer = new AudioMixer { name = "MusicMixer" };
 			mm.masterAudioMixer = master;
 			mm.masterMusicMixer = musicMixer;
-			mm.audioSoundsNormal = Snapshot ("SoundsNormal", master);
-			mm.audioSoundsMute = Snapshot ("SoundsMute", master);
-			mm.snapshotMusicOff = Snapshot ("MusicOff", musicMixer);
-			mm.snapshotMusicIntro = Snapshot ("MusicIntro", musicMixer);
-			mm.snapshotMusicGame = Snapshot ("MusicGame", musicMixer);
-			mm.snapshotAmbienceDay = Snapshot ("AmbienceDay", master);
-			mm.snapshotAmbienceNight = Snapshot ("AmbienceNight", master);
+			mm.audioSoundsNormal = Snapshot ("SoundsNormal");
+			mm.audioSoundsMute = Snapshot ("SoundsMute");
+			mm.snapshotMusicOff = Snapshot ("MusicOff");
+			mm.snapshotMusicIntro = Snapshot ("MusicIntro");
+			mm.snapshotMusicGame = Snapshot ("MusicGame");
+			mm.snapshotAmbienceDay = Snapshot ("AmbienceDay");
+			mm.snapshotAmbienceNight = Snapshot ("AmbienceNight");
 			mm.audioClick = AudioObject ("AudioClick", go.transform, false, 0.1f);
 			mm.audioTrigger = AudioObject ("AudioTrigger", go.transform, false, 0.5f);
 			mm.audiosourceMusicIntro = AudioObject ("MusicIntro", go.transform, true, 60f);

@@ -76,7 +76,6 @@ public class ToolCanvasScript : MonoBehaviour
 
 	private LevelsPanelScript levelsPanel;
 	private List<LevelListItemScript> levelListItems = new List<LevelListItemScript> ();
-	private int shownLevelPackId;
 	private SettingsPanelScript settingsPanel;
 	private GameObject aboutPanel;
 	private WorkshopPanelScript workshopPanel;
@@ -327,7 +326,6 @@ public class ToolCanvasScript : MonoBehaviour
 		gc.gaLogScreen (GameController.gaScreenLevelsMenu);
 		HardcoreButton.gameObject.SetActive (false);
 		ClearLevelsPanel ();
-		shownLevelPackId = levelPackId;
 		LevelPack lp = gc.getLevelPack (levelPackId);
 		for (int i = 0; i < lp.levelsList.Count; i++) {
 			Level level = lp.levelsList [i];

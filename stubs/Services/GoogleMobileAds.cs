@@ -95,43 +95,28 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView : AdStandInBase
 	{
-		public string adUnitId { get; private set; }
-		public AdSize size { get; private set; }
-		public AdPosition position { get; private set; }
-		public bool visible { get; private set; }
-
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			this.adUnitId = adUnitId;
-			size = adSize;
-			this.position = position;
 		}
 
-		// A loaded banner shows itself until Hide is called.
 		public void LoadAd(AdRequest request)
 		{
 			Load(request);
-			visible = loaded;
 		}
 
 		public void Show()
 		{
-			visible = loaded;
 		}
 
 		public void Hide()
 		{
-			visible = false;
 		}
 	}
 
 	public class InterstitialAd : AdStandInBase
 	{
-		public string adUnitId { get; private set; }
-
 		public InterstitialAd(string adUnitId)
 		{
-			this.adUnitId = adUnitId;
 		}
 
 		public void LoadAd(AdRequest request)
@@ -151,8 +136,6 @@ namespace GoogleMobileAds.Api
 
 		public event EventHandler<Reward> OnAdRewarded;
 
-		public string adUnitId { get; private set; }
-
 		private RewardBasedVideoAd() { }
 
 		public static RewardBasedVideoAd Instance
@@ -167,7 +150,6 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			this.adUnitId = adUnitId;
 			Load(request);
 		}
 

@@ -24,7 +24,7 @@ namespace UnityEngine.Purchasing
 
 	public enum ProductType
 	{
-		Consumable, NonConsumable, Subscription
+		Consumable, NonConsumable
 	}
 
 	public enum PurchaseProcessingResult

@@ -1,6 +1,6 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's AudioMixer, AudioMixerSnapshot,
-// AudioMixerGroup): nothing is heard. A source keeps its play state (a one-shot clip ends after its length, in
-// unscaled time); a mixer keeps its float parameters and the snapshot last transitioned to.
+// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's AudioMixer and AudioMixerSnapshot):
+// nothing is heard. A source keeps its play state (a one-shot clip ends after its length, in unscaled time); a
+// mixer keeps its float parameters.
 using System.Collections.Generic;
 using UnityEngine.Audio;
 
@@ -11,7 +11,6 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public AudioMixerGroup outputAudioMixerGroup;
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
@@ -39,31 +38,16 @@ namespace UnityEngine {
 
 namespace UnityEngine.Audio {
 	public class AudioMixer : Object {
-		public AudioMixerSnapshot currentSnapshot;
 		Dictionary<string, float> parameters = new Dictionary<string, float>();
 
 		public bool SetFloat(string name, float value) {
 			parameters[name] = value;
 			return true;
 		}
-
-		public bool GetFloat(string name, out float value) { return parameters.TryGetValue(name, out value); }
 	}
 
 	public class AudioMixerSnapshot : Object {
-		public AudioMixer audioMixer;
-		public float lastTransitionTime = -1f;
-
-		// Remembers the transition's length and becomes its mixer's current snapshot.
 		public void TransitionTo(float timeToReach) {
-			lastTransitionTime = timeToReach;
-			if (audioMixer != null) {
-				audioMixer.currentSnapshot = this;
-			}
 		}
-	}
-
-	public class AudioMixerGroup : Object {
-		public AudioMixer audioMixer;
 	}
 }

@@ -48,6 +48,9 @@ namespace UnityEngine
 			QuitRequested = false;
 			Building = false;
 			Physics2D.ResetStandIn();
+			Shader.ResetGlobals();
+			RenderSettings.ambientLight = default(Color);
+			QualitySettings.antiAliasing = 0;
 		}
 
 		public static void MarkPrefab(GameObject root)
@@ -64,8 +67,6 @@ namespace UnityEngine
 
 		public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
 		public static void SetMouse(bool held, Vector3 position) { Input.SetMouse(held, position); }
-
-		public static void SendMessageTo(Component c, string method, object arg) { Send(c, method, arg); }
 
 		// ---- the frame ----
 

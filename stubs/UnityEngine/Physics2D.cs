@@ -14,7 +14,6 @@ namespace UnityEngine {
 	public enum ForceMode2D { Force, Impulse }
 
 	public class PhysicsMaterial2D : Object {
-		public float friction = 0.4f;
 		public float bounciness;
 	}
 
@@ -250,9 +249,7 @@ namespace UnityEngine {
 
 	public abstract class Joint2D : Behaviour {
 		public Rigidbody2D connectedBody;
-		public bool enableCollision;
 		public float breakForce = float.PositiveInfinity;
-		public float breakTorque = float.PositiveInfinity;
 	}
 
 	public struct JointAngleLimits2D {
@@ -262,21 +259,10 @@ namespace UnityEngine {
 
 	public class HingeJoint2D : Joint2D {
 		public Vector2 anchor;
-		public Vector2 connectedAnchor;
-		public bool useLimits;
 		public JointAngleLimits2D limits;
 	}
 
 	public class FixedJoint2D : Joint2D {
-		public Vector2 anchor;
-		public Vector2 connectedAnchor;
-	}
-
-	public struct ContactPoint2D {
-		public Vector2 point;
-		public Vector2 normal;
-		public Collider2D collider;
-		public Collider2D otherCollider;
 	}
 
 	// Sent to the receiving collider's object: gameObject, collider and rigidbody are the other side's.
@@ -285,9 +271,7 @@ namespace UnityEngine {
 		public Collider2D collider;
 		public Collider2D otherCollider;
 		public Rigidbody2D rigidbody;
-		public Rigidbody2D otherRigidbody;
 		public Vector2 relativeVelocity;
-		public ContactPoint2D[] contacts;
 
 		public Transform transform { get { return gameObject.transform; } }
 	}
@@ -318,13 +302,9 @@ namespace UnityEngine {
 		static HashSet<Pair> contacts = new HashSet<Pair>();
 		static int step;
 
-		// Also clears the other engine-wide state of the rendering stand-in.
 		public static void ResetStandIn() {
 			contacts.Clear();
 			step = 0;
-			Shader.ResetGlobals();
-			RenderSettings.ambientLight = new Color(0f, 0f, 0f, 0f);
-			QualitySettings.antiAliasing = 0;
 		}
 
 		// A collider belongs to the first dynamic body up its parents; else (static or kinematic) to the first body.
@@ -476,18 +456,9 @@ namespace UnityEngine {
 			Rigidbody2D dummy, myBody, otherBody;
 			Owners(me, out dummy, out myBody);
 			Owners(other, out dummy, out otherBody);
-			Vector2 mine = Vel(myBody, hitVelocity), theirs = Vel(otherBody, hitVelocity);
-			Vector2 amin, amax, bmin, bmax;
-			me.WorldBox(out amin, out amax);
-			other.WorldBox(out bmin, out bmax);
-			Vector2 point = (Physics2D.Max(amin, bmin) + Physics2D.Min(amax, bmax)) * 0.5f;
-			float dx = Mathf.Min(amax.x, bmax.x) - Mathf.Max(amin.x, bmin.x), dy = Mathf.Min(amax.y, bmax.y) - Mathf.Max(amin.y, bmin.y);
-			Vector2 d = (amin + amax - bmin - bmax) * 0.5f;
-			Vector2 normal = dy <= dx ? new Vector2(0f, d.y >= 0f ? 1f : -1f) : new Vector2(d.x >= 0f ? 1f : -1f, 0f);
 			Collision2D coll = new Collision2D {
-				gameObject = other.gameObject, collider = other, otherCollider = me, rigidbody = otherBody, otherRigidbody = myBody,
-				relativeVelocity = theirs - mine,
-				contacts = new[] { new ContactPoint2D { point = point, normal = normal, collider = me, otherCollider = other } }
+				gameObject = other.gameObject, collider = other, otherCollider = me, rigidbody = otherBody,
+				relativeVelocity = Vel(otherBody, hitVelocity) - Vel(myBody, hitVelocity)
 			};
 			me.gameObject.SendMessage("OnCollision" + phase + "2D", coll, SendMessageOptions.DontRequireReceiver);
 		}

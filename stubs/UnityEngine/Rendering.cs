@@ -1,6 +1,6 @@
 // Stand-in for Unity's rendering side (Camera, renderers, Material, Shader globals, Mesh, MeshFilter, Sprite,
 // RenderSettings, QualitySettings, Animator, ParticleSystem and its modules): data holders only, nothing is drawn.
-// Meshes do their own sums (normals, bounds, combining); particle systems keep play state and an emitted count.
+// Meshes do their own sums (normals, bounds, combining); particle systems keep play state.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,6 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float orthographicSize = 5f;
 		public bool orthographic = true;
-		public Color backgroundColor;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -253,13 +252,12 @@ namespace UnityEngine {
 		public static int antiAliasing;
 	}
 
-	// Keeps the play state, the start values and the module settings; Emit counts the particles asked for.
+	// Keeps the play state, the start values and the module settings.
 	public class ParticleSystem : Component {
 		public bool playOnAwake = true;
 		public float startLifetime = 5f;
 		public float startSpeed = 5f;
 		public float time;
-		public int particleCount;
 		int state = -1; // -1: not touched yet (playing when playOnAwake), 0 stopped, 1 playing, 2 paused
 		bool emissionEnabled = true;
 		MinMaxCurve emissionRate = new MinMaxCurve(10f);
@@ -269,13 +267,12 @@ namespace UnityEngine {
 
 		public bool isPlaying { get { return State == 1; } }
 		public bool isStopped { get { return State == 0; } }
-		public bool isPaused { get { return State == 2; } }
 
 		public void Play() { state = 1; }
 		public void Pause() { if (State == 1) state = 2; }
 		public void Stop() { state = 0; }
-		public void Clear() { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
+		public void Clear() { }
+		public void Emit(int count) { }
 
 		// Fast-forwards to t seconds (from the start when restart) and leaves the system paused.
 		public void Simulate(float t, bool withChildren = true, bool restart = true) {

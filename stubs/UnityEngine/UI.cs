@@ -60,7 +60,6 @@ namespace UnityEngine.Events {
 	public abstract class UnityEventBase {
 		List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 
 		// The host's stand-in for the scene file's wiring; Instantiate re-points targets inside the clone.
 		public void AddPersistentListener(Object target, string methodName, object argument = null) {
@@ -78,7 +77,6 @@ namespace UnityEngine.Events {
 		[NonSerialized] List<UnityAction> m_Calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
 
 		public void Invoke() {
@@ -93,7 +91,6 @@ namespace UnityEngine.Events {
 		[NonSerialized] List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void RemoveAllListeners() { m_Calls.Clear(); }
 
 		public void Invoke(T0 arg0) {
@@ -135,7 +132,6 @@ namespace UnityEngine.UI {
 
 		public Sprite sprite;
 		public Type type;
-		public float fillAmount = 1f;
 	}
 
 	public class Selectable : MonoBehaviour {
@@ -167,16 +163,14 @@ namespace UnityEngine.UI {
 	public class Slider : Selectable {
 		public float minValue;
 		public float maxValue = 1f;
-		public bool wholeNumbers;
 		public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 		float m_Value;
 
-		// Clamped (and rounded with wholeNumbers); onValueChanged fires when the value changes.
+		// Clamped; onValueChanged fires when the value changes.
 		public float value {
 			get { return m_Value; }
 			set {
 				float v = Mathf.Clamp(value, Mathf.Min(minValue, maxValue), Mathf.Max(minValue, maxValue));
-				if (wholeNumbers) v = Mathf.RoundToInt(v);
 				if (v == m_Value) return;
 				m_Value = v;
 				onValueChanged.Invoke(v);
@@ -187,7 +181,6 @@ namespace UnityEngine.UI {
 	public class Dropdown : Selectable {
 		public class OptionData {
 			public string text;
-			public Sprite image;
 
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
