@@ -82,12 +82,18 @@ public class Commands
 			Engine.SetKey (pressed, true);
 			Frames (1);
 			Engine.SetKey (pressed, false);
+			Frames (1);
 			return true;
 		case "touch":
-			Vector3 at = new Vector3 (Float (w [1]), Float (w [2]), 0);
-			Engine.SetMouse (true, at);
-			Frames (w.Length > 3 ? Int (w [3]) : 1);
-			Engine.SetMouse (false, at);
+			// touch X Y [N] or touch X1 Y1 X2 Y2 [N]: one or two fingers held N frames, then lifted.
+			int fingers = w.Length > 4 ? 2 : 1;
+			var at = new Vector2[fingers];
+			for (int i = 0; i < fingers; i++) {
+				at [i] = new Vector2 (Float (w [1 + 2 * i]), Float (w [2 + 2 * i]));
+			}
+			Engine.SetTouches (at);
+			Frames (w.Length > 1 + 2 * fingers ? Int (w [1 + 2 * fingers]) : 1);
+			Engine.SetTouches ();
 			Frames (1);
 			return true;
 		case "click":

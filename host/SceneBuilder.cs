@@ -85,7 +85,7 @@ public static class SceneBuilder
 	class Builder
 	{
 		Sprite sprite = new Sprite { name = "Placeholder" };
-		PhysicsMaterial2D rocketPartMaterial = new PhysicsMaterial2D { name = "RocketPart", bounciness = 0.2f };
+		PhysicsMaterial2D rocketPartMaterial = new PhysicsMaterial2D { name = "RocketPart" };
 
 		ToolCanvasScript toolCanvas;
 		AudioMixerSnapshot enginesOff, oneEngineOn, twoEnginesOn;
@@ -462,8 +462,15 @@ public static class SceneBuilder
 			sun.SunTextureObject = Obj ("SunTexture", sun.sunObject.transform);
 			sun.sunTextureSR = SpriteOn (Obj ("SunTextureSprite", sun.SunTextureObject.transform));
 			sun.sunTextureMR = MeshObject (sun.SunTextureObject, Mat ("SunTexture"));
+			// The moon's glow: a soft disc that CircleMeshScript builds, tinted with the moon's colour.
 			sun.MoonGlowObject = Obj ("MoonGlow", sun.moonObject.transform);
-			MeshObject (sun.MoonGlowObject, null);
+			sun.MoonGlowObject.transform.localScale = new Vector3 (4, 4, 1);
+			CircleMeshScript glow = sun.MoonGlowObject.AddComponent<CircleMeshScript> ();
+			glow.meshFilter = sun.MoonGlowObject.AddComponent<MeshFilter> ();
+			glow.meshRenderer = sun.MoonGlowObject.AddComponent<MeshRenderer> ();
+			glow.numberOfVertices = 32;
+			glow.sortinLayerName = "Background";
+			glow.material = Mat ("MoonGlow");
 			sun.MoonTextureObject = Obj ("MoonTexture", sun.moonObject.transform);
 			sun.moonTextureMR = MeshObject (sun.MoonTextureObject, Mat ("MoonTexture"));
 			sun.moonTextureColor = new Color (0.95f, 0.95f, 0.9f, 1);
@@ -895,9 +902,10 @@ public static class SceneBuilder
 		// ------------------------------------------------------------ the rocket
 
 		/// <summary>
-		/// The rocket. Its body is the one dynamic body (the engine block is that body: thrust moves it, the
-		/// camera follows it); legs and the engine's collider are parts of its shape with bodies of their own,
-		/// kinematic, which the explosion reads. The legs reach lowest, so they are what touches the ground.
+		/// The rocket as its prefab joins it: the hull is the dynamic body (thrust moves it, through
+		/// engineBlockRigidBody); the engine block and the legs are bodies of their own held by the hull's
+		/// FixedJoint2D and HingeJoint2Ds, kinematic parts of its shape while joined. The legs reach lowest, so
+		/// they are what touches the ground. The camera and the smoke follow the engine block.
 		/// </summary>
 		GameObject Rocket(string name, RocketSkin skin)
 		{
@@ -907,8 +915,8 @@ public static class SceneBuilder
 			animator.enabled = false;
 			r.rocketType = skin;
 			r.TelekineticAnimation = animator;
-			r.thrustPower = 65f;
-			r.thrustPowerHardcore = 75f;
+			r.thrustPower = 20f;
+			r.thrustPowerHardcore = 23f;
 			r.LegHingeBreakForce = 545f;
 			r.EngineHingeBreakForce = 735f;
 			r.LegHingeBreakForceHardcore = 370f;
@@ -922,26 +930,25 @@ public static class SceneBuilder
 
 			GameObject body = Obj ("RocketBody", root.transform);
 			Rigidbody2D rb = body.AddComponent<Rigidbody2D> ();
-			rb.mass = 5f;
-			rb.gravityScale = 0.5f;
-			rb.angularDrag = 0.5f;
+			rb.mass = 2f;
 			Box (body, 1f, 3f);
 			SpriteOn (body);
-			body.AddComponent<FixedJoint2D> ();
-			body.AddComponent<HingeJoint2D> ().anchor = new Vector2 (-0.5f, -1.4f);
-			body.AddComponent<HingeJoint2D> ().anchor = new Vector2 (0.5f, -1.4f);
 			body.AddComponent<RocketBodyScript> ().rocketScript = r;
 			r.RocketBody = body;
-			r.engineBlockGameObject = body;
-			r.engineBlockTransform = body.transform;
 			r.engineBlockRigidBody = rb;
 
 			GameObject engine = Obj ("EngineBlock", body.transform, 0, -1.1f);
-			engine.AddComponent<Rigidbody2D> ().isKinematic = true;
+			body.AddComponent<FixedJoint2D> ().connectedBody = JoinedBody (engine);
 			r.engineBlockCollider = Box (engine, 0.8f, 0.6f);
+			r.engineBlockGameObject = engine;
+			r.engineBlockTransform = engine.transform;
 
-			r.leftLegCollider = Leg ("LeftLeg", body.transform, -0.55f);
-			r.rightLegCollider = Leg ("RightLeg", body.transform, 0.55f);
+			GameObject trail = Obj ("Trail", engine.transform, 0, -0.3f);
+			trail.AddComponent<TrailRenderer> ();
+			trail.AddComponent<TrailSript> ();
+
+			r.leftLegCollider = Leg ("LeftLeg", body, -0.55f);
+			r.rightLegCollider = Leg ("RightLeg", body, 0.55f);
 
 			// The body's mesh, broken into pieces when the rocket explodes.
 			GameObject mesh = Obj ("RocketBodyMesh", body.transform);
@@ -1012,11 +1019,18 @@ public static class SceneBuilder
 			return root;
 		}
 
-		Collider2D Leg(string name, Transform body, float x)
+		static Rigidbody2D JoinedBody(GameObject part)
 		{
-			GameObject leg = Obj (name, body, x, -1.9f);
+			Rigidbody2D rb = part.AddComponent<Rigidbody2D> ();
+			rb.isKinematic = true;
+			return rb;
+		}
+
+		Collider2D Leg(string name, GameObject body, float x)
+		{
+			GameObject leg = Obj (name, body.transform, x, -1.9f);
 			leg.tag = "rocketLeg";
-			leg.AddComponent<Rigidbody2D> ().isKinematic = true;
+			body.AddComponent<HingeJoint2D> ().connectedBody = JoinedBody (leg);
 			BoxCollider2D box = Box (leg, 0.2f, 1f);
 			SpriteOn (leg);
 			RocketLegSparkScript spark = leg.AddComponent<RocketLegSparkScript> ();
@@ -1030,22 +1044,28 @@ public static class SceneBuilder
 		// ------------------------------------------------------------ the placeholder level
 
 		/// <summary>
-		/// One level for every slot: the rocket starts 40 units above a platform with the landing site; the
-		/// level's moving parts keep well to the sides of that path.
+		/// One level for every slot: the rocket starts resting on a launch platform, the landing pad with the
+		/// landing site a short flight away on a higher platform; the level's moving parts keep well to the sides
+		/// of that path.
 		/// </summary>
 		GameObject Level()
 		{
 			GameObject level = Obj ("PlaceholderLevel", null);
 			Transform t = level.transform;
 			LevelPrefabScript lps = level.AddComponent<LevelPrefabScript> ();
-			lps.RocketPosition = Obj ("RocketPosition", t, 0, 40);
+			GameObject launch = Obj ("LaunchPlatform", t, 0, 0);
+			launch.tag = "platform";
+			Box (launch, 4, 1);
+			SpriteOn (launch, Mat ("Platform"));
+			// The legs reach 2.4 below the rocket's position: it stands on the platform's top.
+			lps.RocketPosition = Obj ("RocketPosition", t, 0, 2.9f);
 
-			GameObject platform = Obj ("LandingPlatform", t, 0, 0);
+			GameObject platform = Obj ("LandingPlatform", t, 10, 2);
 			platform.tag = "platform";
-			Box (platform, 10, 1);
+			Box (platform, 6, 1);
 			SpriteOn (platform, Mat ("Platform"));
 
-			GameObject site = ParticlesObject ("LandingSite", t, 0, 0.5f);
+			GameObject site = ParticlesObject ("LandingSite", t, 10, 2.5f);
 			Box (site, 3, 0.5f, true);
 			lps.LandingSite = site;
 

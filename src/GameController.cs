@@ -827,6 +827,11 @@ public class GameController : MonoBehaviour
 	public void LoadLevel (GameObject prefabOfLevel)
 	{
 		isLevelWon = false;
+		// A countdown still running ends with the level it counted down for.
+		if (blockyTimer != null) {
+			blockyTimer.SetActive (false);
+			Destroy (blockyTimer);
+		}
 		if (loadedLevel != null) {
 			Destroy (loadedLevel.gameObject);
 			loadedLevel = null;

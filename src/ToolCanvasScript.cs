@@ -489,6 +489,10 @@ public class ToolCanvasScript : MonoBehaviour
 		GameController gc = GameController.instance;
 		PlayClick ();
 		LeavePause ();
+		// The tutorial runs only on a first start, as after a crash.
+		if (gc.isTutorial) {
+			gc.CloseTutorial ();
+		}
 		CloseUnlockLevelPanelInGame ();
 		gc.LoadLevel (gc.currentLevelPackId, gc.currentLevelId, false, true);
 	}

@@ -72,6 +72,7 @@ public class LevelTests
 			g.Run ("frames 5500");
 			Assert.Null (JobSteps.Shown ("SunTexture"));
 			Assert.NotNull (JobSteps.Shown ("MoonTexture"));
+			Assert.Equal (34, JobSteps.Shown ("MoonGlow").GetComponent<MeshFilter> ().sharedMesh.vertices.Length);
 			Assert.True (RenderSettings.ambientLight.r < day - 0.4f, "ambient " + RenderSettings.ambientLight);
 
 			g.Controller.setBestLevelTime (1, 15, 30f);

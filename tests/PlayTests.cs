@@ -47,8 +47,54 @@ public class PlayTests
 			Assert.Equal (g.Controller.RocketPosition.transform.position.y, rocket.RocketBody.transform.position.y, 0);
 			Assert.NotNull (JobSteps.Shown ("CountdownTimer"));
 			Assert.Null (JobSteps.Shown ("MessageText"));
+
+			// A free fall onto the pad from where the rocket hangs over it is a hard landing.
+			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			g.FlyToPad (overPad: true);
+			Assert.Contains ("MessageText: Touch the screen to restart", g.Run ("frames 100"));
+			Assert.True (g.Controller.rocket.isRocketExploded);
 			g.Restart ();
-			Assert.Equal (1, g.Global.failedCountLevels ["01-16"]);
+			Assert.Equal (2, g.Global.failedCountLevels ["01-16"]);
+		}
+	}
+
+	/// <summary>Puts the rocket at rest over x, its lower leg 0.3 above y, leaning right by tilt degrees.</summary>
+	static void Place(Game g, float x, float y, float tilt)
+	{
+		Transform body = g.Controller.rocket.RocketBody.transform;
+		body.rotation = Quaternion.Euler (0, 0, -tilt);
+		float lowest = Mathf.Min (g.Controller.rocket.leftLegCollider.transform.position.y, g.Controller.rocket.rightLegCollider.transform.position.y) - 0.5f;
+		body.position = new Vector3 (x, body.position.y + y + 0.3f - lowest, 0);
+	}
+
+	[Fact]
+	public void Touchdown_ALittleTiltedSettlesAndWins_SteeplyTiltedTipsOver_TheHullIntoAPlatformSideCrashes()
+	{
+		using (Game g = JobSteps.NewGame ()) {
+			g.Controller.setBestLevelTime (1, 1, 30f);
+			g.OpenLevel (1, 2);
+			Vector3 pad = g.Controller.LandingSite.transform.position;
+			Place (g, pad.x, pad.y, 8f);
+			g.WaitFor ("MessageText: Touch the screen to go to the next level", 200);
+			float z = g.Controller.rocket.RocketBody.transform.eulerAngles.z;
+			Assert.True (z < 1f || z > 359f, "tilt " + z);
+
+			g.Run ("touch 960 540");
+			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			Place (g, pad.x, pad.y, 58f);
+			g.WaitFor ("MessageText: Touch the screen to restart", 50);
+			Assert.False (g.Controller.isLevelWon);
+
+			g.Run ("touch 960 540");
+			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			RocketScript rocket = g.Controller.rocket;
+			Place (g, pad.x - 6, pad.y - 2, 0);
+			rocket.engineBlockRigidBody.velocity = new Vector2 (6, 0);
+			g.WaitFor ("MessageText: Touch the screen to restart", 50);
+			// The freed legs and engine block fall; the rocket switches itself off 12 units below the clouds.
+			Assert.True (rocket.leftLegCollider.GetComponent<Rigidbody2D> ().bodyType == RigidbodyType2D.Dynamic);
+			g.WaitUntil (() => !rocket.gameObject.activeSelf, 500);
+			Assert.True (rocket.engineBlockTransform.position.y < g.Controller.cloudsBottomInitialPos.y - 12);
 		}
 	}
 
@@ -58,9 +104,9 @@ public class PlayTests
 		using (Game g = JobSteps.NewGame ()) {
 			Assert.Contains ("MessageText: Touch the left side of the screen to turn on the left engine", g.Run ("frames 2", "click PlayButton", "click LevelPackListItem", "click LevelListItem", "frames 5"));
 			Assert.Null (JobSteps.Shown ("CountdownTimer"));
-			Assert.Contains ("MessageText: Touch the right side of the screen to turn on the right engine", g.Run ("hold A 3"));
-			Assert.Contains ("MessageText: Touch both sides of the screen to turn on both engines", g.Run ("hold D 3"));
-			Assert.Contains ("MessageText: Land the rocket here", g.Run ("hold A+D 3"));
+			Assert.Contains ("MessageText: Touch the right side of the screen to turn on the right engine", g.Run ("touch 400 540 3"));
+			Assert.Contains ("MessageText: Touch both sides of the screen to turn on both engines", g.Run ("touch 1500 540 3"));
+			Assert.Contains ("MessageText: Land the rocket here", g.Run ("touch 400 540 1500 540 3"));
 			g.Run ("frames 100");
 			Camera cam = Camera.main;
 			Assert.Equal (g.Controller.cameraCloseUpSize, cam.orthographicSize, 1);
@@ -68,8 +114,8 @@ public class PlayTests
 			Assert.Contains ("MessageText: Land the rocket on the landing pad", g.Run ("hold A 2"));
 			g.Run ("frames 60");
 			Assert.Equal (g.Controller.cameraStandartSize, cam.orthographicSize, 1);
-			Assert.Equal (g.Controller.rocket.RocketBody.transform.position.y + g.Controller.camerPaddingForRocket.y, cam.transform.position.y, 1);
-			g.WaitForWin ();
+			Assert.Equal (g.Controller.rocket.engineBlockTransform.position.y + g.Controller.camerPaddingForRocket.y, cam.transform.position.y, 1);
+			Assert.Contains ("ToastText: Successful landing!", g.WaitForWin ());
 			Assert.True (g.Global.bestTimesLevels ["01-01"] > 0);
 		}
 	}
@@ -80,29 +126,47 @@ public class PlayTests
 		using (Game g = JobSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 1, 30f);
 			g.OpenLevel (1, 2);
+			// A finger on each side of the screen fires both engines.
+			Transform body = g.Controller.rocket.RocketBody.transform;
+			g.Run ("touch 400 540 1500 540 20");
+			Assert.True (body.position.y > g.Controller.RocketPosition.transform.position.y + 0.5f);
 			string pause = g.Run ("press Escape");
 			Assert.Contains ("ResumeButtonLabel: Resume", pause);
 			Assert.Contains ("RestartButtonLabel: Restart", pause);
 			Assert.Contains ("MenuButtonLabel: Menu", pause);
-			Transform body = g.Controller.rocket.RocketBody.transform;
 			float y = body.position.y;
 			g.Run ("frames 50");
 			Assert.Equal (y, body.position.y);
 
 			g.Run ("click ResumeButton", "frames 50");
 			Assert.Null (JobSteps.Shown ("PausePanel"));
-			Assert.True (body.position.y < y - 1);
+			Assert.NotEqual (y, body.position.y);
+			g.Run ("press Escape", "press Escape");
+			Assert.Null (JobSteps.Shown ("PausePanel"));
 
 			g.Run ("press Escape", "click RestartButton");
 			Assert.Null (JobSteps.Shown ("PausePanel"));
 			Assert.Equal (g.Controller.RocketPosition.transform.position.y, g.Controller.rocket.RocketBody.transform.position.y, 0);
-			Assert.NotNull (JobSteps.Shown ("CountdownTimer"));
-
+			// Paused during the countdown and restarted: the old countdown ends there.
+			g.Run ("frames 10", "press Escape", "click RestartButton");
+			Assert.Equal (1, JobSteps.Count ("CountdownTimer"));
 			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
-			Assert.Contains ("MessageText: Tap to continue", g.Run ("press Escape", "click MenuButton"));
+			Assert.True (g.Controller.rocket.gameObject.activeSelf);
+
+			g.Run ("press Escape", "click RestartButton", "frames 10", "press Escape");
+			Assert.Contains ("MessageText: Tap to continue", g.Run ("click MenuButton"));
+			Assert.Equal (0, JobSteps.Count ("CountdownTimer"));
 			Assert.Equal (ScreenType.MainMenuScreen, g.Controller.currentScreen);
 			Assert.Equal (1f, Time.timeScale);
-			g.Run ("press Escape");
+
+			// Restart from the pause on the tutorial level: the countdown and both engines, no tutorial.
+			g.Run ("click PlayButton", "click LevelPackListItem", "click LevelListItem", "press Escape", "click RestartButton");
+			Assert.Null (JobSteps.Shown ("MessageText"));
+			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			g.Run ("hold A+D 2");
+			Assert.True (g.Controller.rocket.isLeftEngineFiring && g.Controller.rocket.isRightEngineFiring);
+			Assert.Null (JobSteps.Shown ("MessageText"));
+			g.Run ("press Escape", "click MenuButton", "press Escape");
 			Assert.True (Engine.QuitRequested);
 		}
 	}

@@ -88,8 +88,10 @@ public class ShopTests
 			Assert.Null (JobSteps.Shown ("CosmicSkinRequirementsText"));
 			Assert.Equal (RocketSkin.CosmicSkin, g.Global.rocketSkin);
 			g.Restart ();
-			g.Run ("frames 2");
+			Assert.DoesNotContain ("MessageText: Touch the screen to restart", g.Run ("frames 2"));
 			Assert.Equal (RocketSkin.CosmicSkin, g.Controller.rocket.rocketType);
+			Assert.False (g.Controller.rocket.isRocketExploded);
+			Assert.False (g.Global.failedCountLevels.ContainsKey ("00-00"));
 		}
 	}
 

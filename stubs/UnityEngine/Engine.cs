@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop: the registry of objects, the lifecycle messages
 // (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy) found by name,
 // coroutines, deferred Destroy, Instantiate's deep clone, and the control surface the host and the
-// tests drive (Reset, Building, MarkPrefab, LoadScene, Frame, SetKey, SetMouse ...).
+// tests drive (Reset, Building, MarkPrefab, LoadScene, Frame, SetKey, SetTouches ...).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,10 +63,12 @@ namespace UnityEngine
 		{
 			Building = false;
 			foreach (Component c in s_Components.ToArray()) RefreshComponent(c);
+			// What Awake destroyed is gone before the first frame (it never gets Start).
+			ProcessDestroys();
 		}
 
 		public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
-		public static void SetMouse(bool held, Vector3 position) { Input.SetMouse(held, position); }
+		public static void SetTouches(params Vector2[] fingers) { Input.SetTouches(fingers); }
 
 		// ---- the frame ----
 

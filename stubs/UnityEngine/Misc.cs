@@ -68,28 +68,39 @@ namespace UnityEngine
 	{
 		static HashSet<KeyCode> s_Set = new HashSet<KeyCode>(), s_Held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-		static bool s_MouseSet, s_MouseHeld, s_MouseDown;
-		static Vector3 s_MouseSetPosition;
+		static Vector2[] s_Fingers = new Vector2[0], s_HeldFingers = new Vector2[0];
+		static List<Touch> s_Touches = new List<Touch>();
+		static bool s_MouseHeld, s_MouseDown;
 
 		internal static void SetKey(KeyCode key, bool held) { if (held) s_Set.Add(key); else s_Set.Remove(key); }
-		internal static void SetMouse(bool held, Vector3 position) { s_MouseSet = held; s_MouseSetPosition = position; }
+		internal static void SetTouches(Vector2[] fingers) { s_Fingers = fingers; }
 
-		// What went down is the held state the host set against the previous frame's.
+		// What went down is the held state the host set against the previous frame's. A finger is Began on its
+		// first frame, Stationary while held and Ended on the frame after it is lifted; the first one is also
+		// mouse button 0, as on a touch screen.
 		internal static void BeginFrame()
 		{
 			s_Down = new HashSet<KeyCode>(s_Set);
 			s_Down.ExceptWith(s_Held);
 			s_Held = new HashSet<KeyCode>(s_Set);
-			s_MouseDown = s_MouseSet && !s_MouseHeld;
-			s_MouseHeld = s_MouseSet;
-			mousePosition = s_MouseSetPosition;
+			s_Touches.Clear();
+			for (int i = 0; i < Math.Max(s_Fingers.Length, s_HeldFingers.Length); i++) {
+				bool held = i < s_Fingers.Length;
+				TouchPhase phase = !held ? TouchPhase.Ended : i < s_HeldFingers.Length ? TouchPhase.Stationary : TouchPhase.Began;
+				s_Touches.Add(new Touch { position = held ? s_Fingers[i] : s_HeldFingers[i], phase = phase });
+			}
+			s_MouseDown = s_Fingers.Length > 0 && s_HeldFingers.Length == 0;
+			s_MouseHeld = s_Fingers.Length > 0;
+			if (s_Touches.Count > 0) mousePosition = s_Touches[0].position;
+			s_HeldFingers = s_Fingers;
 		}
 
 		internal static void Reset()
 		{
-			s_Set.Clear(); s_Held.Clear(); s_Down.Clear();
-			s_MouseSet = s_MouseHeld = s_MouseDown = false;
-			s_MouseSetPosition = mousePosition = Vector3.zero;
+			s_Set.Clear(); s_Held.Clear(); s_Down.Clear(); s_Touches.Clear();
+			s_Fingers = s_HeldFingers = new Vector2[0];
+			s_MouseHeld = s_MouseDown = false;
+			mousePosition = Vector3.zero;
 		}
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
@@ -100,9 +111,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
 		public static Vector3 mousePosition { get; private set; }
 
-		// The host plays the pointer through the mouse; there is no touch screen.
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static int touchCount { get { return s_Touches.Count; } }
+		public static Touch GetTouch(int index) { return s_Touches[index]; }
 	}
 
 	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

@@ -1,6 +1,8 @@
 // Stand-in for Unity's 2D physics (Physics2D, Rigidbody2D, colliders, joints, collisions): a plain fixed step that
-// integrates gravity and forces, moves the transforms, pushes dynamic bodies up out of static/kinematic solids
-// (axis-aligned boxes, rotation ignored) and sends the trigger and collision messages. Joints only hold settings.
+// integrates gravity and forces, moves the transforms, pushes dynamic bodies out of static/kinematic solids along the
+// axis of least overlap (axis-aligned boxes, rotation ignored), turns over a body whose supports all lie to one side
+// of its centre of mass, breaks joints whose force passes their breakForce, frees what a destroyed joint held, and
+// sends the trigger and collision messages. A joined body is kinematic; a force added to it acts once it is freed.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -11,21 +13,16 @@ namespace UnityEngine {
 	[Flags]
 	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
 
-	public enum ForceMode2D { Force, Impulse }
+	public enum ForceMode2D { Force }
 
 	public class PhysicsMaterial2D : Object {
-		public float bounciness;
 	}
 
 	public class Rigidbody2D : Component {
 		public Vector2 velocity;
 		public float angularVelocity;
-		public float gravityScale = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public RigidbodyConstraints2D constraints;
 		public RigidbodyType2D bodyType;
-		public bool simulated = true;
 		public bool useAutoMass;
 		float m_Mass = 1f;
 		Vector2 force;
@@ -56,10 +53,19 @@ namespace UnityEngine {
 			set { m_Mass = value; }
 		}
 
+		// The mean of the shape's collider centres, each weighted by its density × area.
 		public Vector2 worldCenterOfMass {
 			get {
-				Vector2 min, max;
-				return Physics2D.ShapeBox(this, out min, out max) ? (min + max) * 0.5f : (Vector2)transform.position;
+				Vector2 sum = Vector2.zero;
+				float total = 0f;
+				foreach (Collider2D c in Physics2D.ShapeOf(this)) {
+					Vector2 min, max;
+					c.WorldBox(out min, out max);
+					float w = c.density * c.WorldArea();
+					sum += (min + max) * 0.5f * w;
+					total += w;
+				}
+				return total > 0f ? sum / total : (Vector2)transform.position;
 			}
 		}
 
@@ -69,23 +75,13 @@ namespace UnityEngine {
 		}
 
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force) {
-			if (mode == ForceMode2D.Impulse) {
-				velocity += f / mass;
-			} else {
-				force += f;
-			}
+			force += f;
 		}
 
 		public void AddForceAtPosition(Vector2 f, Vector2 position, ForceMode2D mode = ForceMode2D.Force) {
 			Vector2 r = position - worldCenterOfMass;
-			float t = r.x * f.y - r.y * f.x;
-			if (mode == ForceMode2D.Impulse) {
-				velocity += f / mass;
-				angularVelocity += t / Inertia() * Mathf.Rad2Deg;
-			} else {
-				force += f;
-				torque += t;
-			}
+			force += f;
+			torque += r.x * f.y - r.y * f.x;
 		}
 
 		public void MovePosition(Vector2 position) {
@@ -98,10 +94,20 @@ namespace UnityEngine {
 			moveRotation = angle;
 		}
 
-		float Inertia() {
-			Vector2 min, max;
-			Vector2 size = Physics2D.ShapeBox(this, out min, out max) ? max - min : Vector2.one;
-			return Mathf.Max(mass * (size.x * size.x + size.y * size.y) / 12f, 0.0001f);
+		// About the centre of mass, from each collider's own box and its distance: the same at any rotation.
+		internal float Inertia() {
+			Vector2 centre = worldCenterOfMass;
+			float sum = 0f, total = 0f;
+			foreach (Collider2D c in Physics2D.ShapeOf(this)) {
+				Vector2 min, max, lmin, lmax;
+				c.WorldBox(out min, out max);
+				c.LocalBox(out lmin, out lmax);
+				Vector2 s = c.Scale(), size = new Vector2((lmax.x - lmin.x) * s.x, (lmax.y - lmin.y) * s.y);
+				float w = c.density * c.WorldArea();
+				sum += w * ((size.x * size.x + size.y * size.y) / 12f + ((min + max) * 0.5f - centre).sqrMagnitude);
+				total += w;
+			}
+			return Mathf.Max(total > 0f ? mass * sum / total : mass / 6f, 0.0001f);
 		}
 
 		internal bool IsDynamic { get { return bodyType == RigidbodyType2D.Dynamic; } }
@@ -122,12 +128,8 @@ namespace UnityEngine {
 		}
 
 		internal void StepDynamic(float dt) {
-			float m = mass;
-			float inertia = Inertia();
-			velocity += (new Vector2(0f, -9.81f * gravityScale) + force / m) * dt;
-			velocity *= 1f / (1f + drag * dt);
-			angularVelocity += torque / inertia * Mathf.Rad2Deg * dt;
-			angularVelocity *= 1f / (1f + angularDrag * dt);
+			velocity += (Physics2D.gravity + force / mass) * dt;
+			angularVelocity += torque / Inertia() * Mathf.Rad2Deg * dt;
 			force = Vector2.zero;
 			torque = 0f;
 			if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0f;
@@ -250,6 +252,11 @@ namespace UnityEngine {
 	public abstract class Joint2D : Behaviour {
 		public Rigidbody2D connectedBody;
 		public float breakForce = float.PositiveInfinity;
+
+		// Destroyed (broken, or by the game): what it held moves on its own.
+		void OnDestroy() {
+			if (connectedBody != null) connectedBody.bodyType = RigidbodyType2D.Dynamic;
+		}
 	}
 
 	public struct JointAngleLimits2D {
@@ -258,26 +265,21 @@ namespace UnityEngine {
 	}
 
 	public class HingeJoint2D : Joint2D {
-		public Vector2 anchor;
 		public JointAngleLimits2D limits;
 	}
 
 	public class FixedJoint2D : Joint2D {
 	}
 
-	// Sent to the receiving collider's object: gameObject, collider and rigidbody are the other side's.
+	// Sent to the receiving collider's object: gameObject is the other side's.
 	public class Collision2D {
 		public GameObject gameObject;
-		public Collider2D collider;
-		public Collider2D otherCollider;
-		public Rigidbody2D rigidbody;
 		public Vector2 relativeVelocity;
-
-		public Transform transform { get { return gameObject.transform; } }
 	}
 
 	public static class Physics2D {
 		const float Touch = 0.01f;
+		internal static readonly Vector2 gravity = new Vector2(0f, -9.81f);
 
 		class Pair {
 			public Collider2D a, b;
@@ -297,6 +299,8 @@ namespace UnityEngine {
 			public Vector2 min, max;
 
 			public void Refresh() { c.WorldBox(out min, out max); }
+
+			public bool Solid { get { return dynamicOwner == null && !c.isTrigger; } }
 		}
 
 		static HashSet<Pair> contacts = new HashSet<Pair>();
@@ -312,7 +316,7 @@ namespace UnityEngine {
 			dynamicOwner = body = null;
 			for (Transform t = c.transform; t != null; t = t.parent) {
 				Rigidbody2D rb = t.GetComponent<Rigidbody2D>();
-				if (rb == null || !rb.simulated) continue;
+				if (rb == null) continue;
 				if (rb.IsDynamic) {
 					dynamicOwner = body = rb;
 					return;
@@ -336,24 +340,18 @@ namespace UnityEngine {
 			return list;
 		}
 
-		internal static bool ShapeBox(Rigidbody2D rb, out Vector2 min, out Vector2 max) {
-			min = max = Vector2.zero;
-			bool any = false;
-			foreach (Collider2D c in ShapeOf(rb)) {
-				Vector2 cmin, cmax;
-				c.WorldBox(out cmin, out cmax);
-				min = any ? Physics2D.Min(min, cmin) : cmin;
-				max = any ? Physics2D.Max(max, cmax) : cmax;
-				any = true;
-			}
-			return any;
-		}
-
 		internal static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y)); }
 		internal static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y)); }
 
 		static bool Overlap(Shape s, Shape o, float margin) {
 			return s.min.x < o.max.x + margin && o.min.x < s.max.x + margin && s.min.y < o.max.y + margin && o.min.y < s.max.y + margin;
+		}
+
+		// The shortest move that takes s out of o: along the axis of least overlap.
+		static Vector2 Separation(Shape s, Shape o) {
+			float left = s.max.x - o.min.x, right = o.max.x - s.min.x, down = s.max.y - o.min.y, up = o.max.y - s.min.y;
+			float x = left < right ? -left : right, y = down < up ? -down : up;
+			return Mathf.Abs(x) < Mathf.Abs(y) ? new Vector2(x, 0f) : new Vector2(0f, y);
 		}
 
 		public static void Simulate(float dt) {
@@ -362,12 +360,9 @@ namespace UnityEngine {
 			List<Shape> shapes = new List<Shape>();
 			foreach (GameObject go in Engine.SceneObjects) {
 				if (!go.activeInHierarchy) continue;
-				foreach (Rigidbody2D rb in go.GetComponents<Rigidbody2D>()) {
-					if (rb.simulated) bodies.Add(rb);
-				}
+				bodies.AddRange(go.GetComponents<Rigidbody2D>());
 				foreach (Collider2D c in go.GetComponents<Collider2D>()) {
-					Rigidbody2D attached = c.attachedRigidbody;
-					if (!c.enabled || (attached != null && !attached.simulated)) continue;
+					if (!c.enabled) continue;
 					Shape s = new Shape { c = c };
 					Owners(c, out s.dynamicOwner, out s.body);
 					shapes.Add(s);
@@ -387,31 +382,16 @@ namespace UnityEngine {
 			}
 			foreach (Shape s in shapes) s.Refresh();
 
-			// Push each dynamic body up out of the static and kinematic solids it overlaps; it rests there.
 			foreach (Rigidbody2D rb in bodies) {
 				if (!rb.IsDynamic) continue;
 				List<Shape> own = shapes.FindAll(s => s.dynamicOwner == rb && !s.c.isTrigger);
-				for (int pass = 0; pass < 4; pass++) {
-					float push = 0f;
-					Rigidbody2D under = null;
-					foreach (Shape s in own) {
-						foreach (Shape o in shapes) {
-							if (o.dynamicOwner != null || o.c.isTrigger || !Overlap(s, o, -0.00001f)) continue;
-							if (o.max.y - s.min.y > push) {
-								push = o.max.y - s.min.y;
-								under = o.body;
-							}
-						}
-					}
-					if (push <= 0f) break;
-					Vector2 carry = Vector2.zero;
-					if (pass == 0 && under != null && carried.ContainsKey(under)) carry = carried[under];
-					Vector3 p = rb.transform.position;
-					rb.transform.position = new Vector3(p.x + carry.x, p.y + push, p.z);
-					if (rb.velocity.y < 0f) rb.velocity = new Vector2(rb.velocity.x, 0f);
-					rb.angularVelocity = 0f;
-					foreach (Shape s in own) s.Refresh();
+				PushOut(rb, own, shapes, carried);
+				// The force the contacts put through the body: what they took from its velocity, over the step.
+				float force = rb.mass * (hitVelocity[rb] - rb.velocity).magnitude / dt;
+				foreach (Joint2D joint in rb.GetComponents<Joint2D>()) {
+					if (Live(joint) && force > joint.breakForce) Object.Destroy(joint);
 				}
+				Settle(rb, own, shapes, dt);
 			}
 			foreach (Shape s in shapes) s.Refresh();
 			foreach (Rigidbody2D rb in bodies) rb.EndStep(step, dt);
@@ -442,6 +422,57 @@ namespace UnityEngine {
 			foreach (Pair p in exited) Send(p, "Exit", hitVelocity);
 		}
 
+		// Moves a dynamic body out of the static and kinematic solids it overlaps, deepest first, and takes away its
+		// velocity into them. A kinematic solid it is pushed up from carries it along by what that moved this step.
+		static void PushOut(Rigidbody2D rb, List<Shape> own, List<Shape> shapes, Dictionary<Rigidbody2D, Vector2> carried) {
+			for (int pass = 0; pass < 8; pass++) {
+				Vector2 push = Vector2.zero;
+				Rigidbody2D under = null;
+				foreach (Shape s in own) {
+					foreach (Shape o in shapes) {
+						if (!o.Solid || !Overlap(s, o, -0.00001f)) continue;
+						Vector2 move = Separation(s, o);
+						if (move.sqrMagnitude > push.sqrMagnitude) {
+							push = move;
+							under = move.y > 0f ? o.body : null;
+						}
+					}
+				}
+				if (push == Vector2.zero) return;
+				if (pass == 0 && under != null && carried.ContainsKey(under)) push += carried[under];
+				Vector3 p = rb.transform.position;
+				rb.transform.position = new Vector3(p.x + push.x, p.y + push.y, p.z);
+				if (push.x * rb.velocity.x < 0f) rb.velocity = new Vector2(0f, rb.velocity.y);
+				if (push.y * rb.velocity.y < 0f) rb.velocity = new Vector2(rb.velocity.x, 0f);
+				foreach (Shape s in own) s.Refresh();
+			}
+		}
+
+		// A body standing on solids rests while its centre of mass lies between its supports; with all of them to
+		// one side it turns over that way, as gravity's torque about the nearest support turns it.
+		static void Settle(Rigidbody2D rb, List<Shape> own, List<Shape> shapes, float dt) {
+			float from = float.PositiveInfinity, to = float.NegativeInfinity, ground = 0f;
+			foreach (Shape s in own) {
+				foreach (Shape o in shapes) {
+					if (!o.Solid || Mathf.Abs(s.min.y - o.max.y) > Touch || s.min.x >= o.max.x || o.min.x >= s.max.x) continue;
+					from = Mathf.Min(from, Mathf.Max(s.min.x, o.min.x));
+					to = Mathf.Max(to, Mathf.Min(s.max.x, o.max.x));
+					ground = o.max.y;
+				}
+			}
+			if (from > to) return;
+			Vector2 centre = rb.worldCenterOfMass;
+			if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) != 0 || (centre.x >= from && centre.x <= to)) {
+				rb.angularVelocity = 0f;
+				return;
+			}
+			Vector2 arm = centre - new Vector2(centre.x > to ? to : from, ground);
+			// Spin that would drive the support into the solid is taken away.
+			if (rb.angularVelocity * arm.x > 0f) rb.angularVelocity = 0f;
+			float inertia = rb.Inertia() + rb.mass * arm.sqrMagnitude;
+			rb.angularVelocity += arm.x * rb.mass * gravity.y / inertia * Mathf.Rad2Deg * dt;
+		}
+
 		static void Send(Pair p, string phase, Dictionary<Rigidbody2D, Vector2> hitVelocity) {
 			SendTo(p.a, p.b, p.trigger, phase, hitVelocity);
 			SendTo(p.b, p.a, p.trigger, phase, hitVelocity);
@@ -456,10 +487,7 @@ namespace UnityEngine {
 			Rigidbody2D dummy, myBody, otherBody;
 			Owners(me, out dummy, out myBody);
 			Owners(other, out dummy, out otherBody);
-			Collision2D coll = new Collision2D {
-				gameObject = other.gameObject, collider = other, otherCollider = me, rigidbody = otherBody,
-				relativeVelocity = Vel(otherBody, hitVelocity) - Vel(myBody, hitVelocity)
-			};
+			Collision2D coll = new Collision2D { gameObject = other.gameObject, relativeVelocity = Vel(otherBody, hitVelocity) - Vel(myBody, hitVelocity) };
 			me.gameObject.SendMessage("OnCollision" + phase + "2D", coll, SendMessageOptions.DontRequireReceiver);
 		}
 
