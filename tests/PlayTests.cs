@@ -162,6 +162,7 @@ public class PlayTests
 			// Restart from the pause on the tutorial level: the countdown and both engines, no tutorial.
 			g.Run ("click PlayButton", "click LevelPackListItem", "click LevelListItem", "press Escape", "click RestartButton");
 			Assert.Null (JobSteps.Shown ("MessageText"));
+			Assert.NotNull (JobSteps.Shown ("CountdownTimer"));
 			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
 			g.Run ("hold A+D 2");
 			Assert.True (g.Controller.rocket.isLeftEngineFiring && g.Controller.rocket.isRightEngineFiring);
