@@ -210,6 +210,11 @@ public class DelaunayDemo : MonoBehaviour
             nextVertexNumber += 3;
         }
 
+        // A rebuild frees the mesh it replaces.
+        if (mesh != null)
+        {
+            Destroy(mesh);
+        }
         mesh = new Mesh();
         mesh.vertices = verticesList.ToArray();
         int[] tri2 = trianglesIndicesList.ToArray();

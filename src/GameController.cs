@@ -327,11 +327,10 @@ public class GameController : MonoBehaviour
 
 	void Awake()
 	{
-		// The menu level prefab loads before the singleton check, so a duplicate also builds a
-		// level.
-		LoadLevel(prefabLevelMenu);
 		//resolve Single Instance - Only 1 instance of Game Controller - to Protect Singleton pattern
 		if (instance == null) {
+			// The menu level prefab loads before the instance is set; a duplicate builds no level.
+			LoadLevel(prefabLevelMenu);
 			instance = this;
 			debugVersion = googleAnalytics.bundleVersion;
 			blurOptimized = GetComponent<UnityStandardAssets.ImageEffects.BlurOptimized> ();
@@ -1087,8 +1086,7 @@ public class GameController : MonoBehaviour
 		UpdateCamera ();
 
 		// Parallax: each deeper plane divides the clamped camera offset by a ratio 1.5 times
-		// larger, so it moves less. Plane 3 and plane 4 end up with the same ratio, 20.25 and
-		// 56.25.
+		// larger, so it moves less. Plane 4 ends up with 30.375 and 84.375.
 		float pixToWorldRatioX = 9;
 		float pixToWorldRatioY = 25;
 
@@ -1098,8 +1096,8 @@ public class GameController : MonoBehaviour
 		float pixToWorldBckg3RatioX = pixToWorldBckg2RatioX * 1.5f;
 		float pixToWorldBckg3RatioY = pixToWorldBckg2RatioY * 1.5f;
 
-		float pixToWorldBckg4RatioX = pixToWorldBckg2RatioX * 1.5f;
-		float pixToWorldBckg4RatioY = pixToWorldBckg2RatioY * 1.5f;
+		float pixToWorldBckg4RatioX = pixToWorldBckg3RatioX * 1.5f;
+		float pixToWorldBckg4RatioY = pixToWorldBckg3RatioY * 1.5f;
 
 		float multiplier1 = 17f;
 		float multiplier2 = 6.5f;
@@ -1373,13 +1371,13 @@ public class GameController : MonoBehaviour
 			instance.setBlurActivated(true);
 		}
 		blurOptimized.blurSize = startBlurSize;
-		// If transitionTime is 0 this loop is skipped, and the start size is left as the final
-		// size.
+		// If transitionTime is 0 this loop is skipped, and the final size is set at once below.
 		while (elapsed - delay < transitionTime) {
 			elapsed = Time.realtimeSinceStartup - startTime;
 			blurOptimized.blurSize = Mathf.Lerp (startBlurSize, finalBlurSize, (elapsed - delay) / transitionTime);
 			yield return null;
 		}
+		blurOptimized.blurSize = finalBlurSize;
 		if (!active) {
 			instance.setBlurActivated(false);
 		}

@@ -346,16 +346,17 @@ public class L {
 		// A null document skips everything below, so strings, the flags and the fields keep their
 		// previous contents.
 		if(xDoc != null) {
-			strings = new Dictionary<string, string>();
+			Dictionary<string, string> loadedStrings = new Dictionary<string, string>();
 			try {
 				// Descendants matches string elements at any depth under resources. el.Value joins
 				// the text of all nodes inside the element.
 				foreach(XElement el in xDoc.Element("resources").Descendants("string")) {
 					// Add throws on a repeated name, and a string element without a name attribute
 					// throws when its Value is read. Either case ends up in the catch, so init
-					// returns false and initialized and lang_initialized are not updated.
-					strings.Add (el.Attribute("name").Value, el.Value);
+					// returns false and strings, initialized and lang_initialized are not updated.
+					loadedStrings.Add (el.Attribute("name").Value, el.Value);
 				}
+				strings = loadedStrings;
 				// Both flags must be set before initStaticStrings. Otherwise str would give
 				// LOCALIZATION_NOT_LOADED for every field, and the markers would carry the
 				// previous language name.

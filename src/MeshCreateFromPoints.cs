@@ -433,6 +433,16 @@ public class MeshCreateFromPoints : MonoBehaviour
 				vertexCount = 6;
 				triangleCount = 6;
 			}
+			// A mesh without vertex colours (DontColor) is drawn white, so its pieces are too.
+			Color[] meshColors = meshFilter.sharedMesh.colors;
+			if (meshColors.Length == 0)
+			{
+				meshColors = new Color[meshFilter.sharedMesh.vertices.Length];
+				for (int c = 0; c < meshColors.Length; c++)
+				{
+					meshColors[c] = Color.white;
+				}
+			}
 			// Paired mode steps six indices at a time, so the two triangles of one cell are taken
 			// together. This depends on the triangle order set in GenerateMesh.
 			for (int i = 0; i < meshFilter.sharedMesh.triangles.Length; i += triangleCount)
@@ -461,16 +471,14 @@ public class MeshCreateFromPoints : MonoBehaviour
 					triangles[5] = 5;
 				}
 				
-				// This reads mesh.colors, so the mesh must carry colours. In DontColor mode that
-				// array is empty and this indexing fails.
-				colors[0] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[i]];
-				colors[1] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[i + 1]];
-				colors[2] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[i + 2]];
+				colors[0] = meshColors[meshFilter.sharedMesh.triangles[i]];
+				colors[1] = meshColors[meshFilter.sharedMesh.triangles[i + 1]];
+				colors[2] = meshColors[meshFilter.sharedMesh.triangles[i + 2]];
 				if (breakingMeshMode == BreakingMeshMode.BreakOnPairedTriangles)
 				{
-					colors[3] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[i + 3]];
-					colors[4] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[i + 4]];
-					colors[5] = meshFilter.sharedMesh.colors[meshFilter.sharedMesh.triangles[i + 5]];
+					colors[3] = meshColors[meshFilter.sharedMesh.triangles[i + 3]];
+					colors[4] = meshColors[meshFilter.sharedMesh.triangles[i + 4]];
+					colors[5] = meshColors[meshFilter.sharedMesh.triangles[i + 5]];
 				}
 				// Any vertex with zero alpha drops the whole piece, which lets hidden parts of the
 				// mesh produce no debris.

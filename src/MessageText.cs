@@ -16,7 +16,8 @@ public class MessageText : MonoBehaviour
     }
 
     public void init() {
-        if (!initialized) {
+        // A loaded scene's new instance takes over from one that was destroyed with its scene.
+        if (!initialized || selfObj == null) {
             textObj = text;
             selfObj = this.gameObject;
             initialized = true;

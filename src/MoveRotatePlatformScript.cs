@@ -59,8 +59,9 @@ public class MoveRotatePlatformScript : MonoBehaviour
 		// The offset is recomputed because either start rotation changes it.
 		if (RotateOnStartAngle != 0 || RotateOnStartSelfAngle != 0)
 		{
+			controller.currentAngleZ = this.transform.rotation.eulerAngles.z;
 			controller.calculateDeltaPivot();
-			this.transform.position -= controller.deltaPivotVector;
+			this.transform.position = centerObject.transform.position - controller.deltaPivotVector;
 		}
 		finishedLimitedAngleRotation = false;
 	}

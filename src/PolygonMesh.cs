@@ -25,8 +25,10 @@ public class PolygonMesh : MonoBehaviour
     }
 
     public void SetColors() {
-        material.SetColor("_Color2", topColor);
-        material.SetColor("_Color", bottomColor);
+        // The renderer's own copy takes the colours, so objects sharing material keep theirs.
+        Material ownMaterial = GetComponent<MeshRenderer>().material;
+        ownMaterial.SetColor("_Color2", topColor);
+        ownMaterial.SetColor("_Color", bottomColor);
     }
 
     void AddPointsToMesh(Vector2[] vertices2D, Vector2 posShift)
@@ -92,7 +94,7 @@ public class PolygonMesh : MonoBehaviour
         meshRenderer.sortingLayerName = sortinLayerName;
         meshRenderer.sortingOrder = sortinLayerID;
 
-        meshRenderer.material = material;
+        meshRenderer.material = new Material(material);
         meshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
         meshRenderer.receiveShadows = false;
         meshRenderer.useLightProbes = false;

@@ -129,9 +129,11 @@ public class PolygonMeshExtrude : MonoBehaviour
             for (int i = 0; i < filter.sharedMesh.triangles.Length; i++)
             {
                 verts[i] = filter.sharedMesh.vertices[filter.sharedMesh.triangles[i]];
-                // Reads uv from the source mesh, so that mesh must carry uvs. The extruded border
-                // never sets them.
-                uvs[i] = filter.sharedMesh.uv[filter.sharedMesh.triangles[i]];
+                // The extruded border sets no uvs, so its vertices keep uv zero.
+                if (filter.sharedMesh.uv.Length > 0)
+                {
+                    uvs[i] = filter.sharedMesh.uv[filter.sharedMesh.triangles[i]];
+                }
                 normals[i] = filter.sharedMesh.normals[filter.sharedMesh.triangles[i]];
                 triangles[i] = i;
             }
@@ -175,8 +177,9 @@ public class PolygonMeshExtrude : MonoBehaviour
     }
 
     /// <summary>
-    /// Zeroes the object's position while combining so localToWorldMatrix holds only rotation and
-    /// scale and the result stays centred on the object. The position is put back afterwards.
+    /// Combines in the object's own space: the renderer applies the object's position, rotation
+    /// and scale, so none of them is baked into the vertices. The position is zeroed while
+    /// combining and put back afterwards.
     /// </summary>
     public Mesh combineMeshes(List<Mesh> meshes)
     {
@@ -188,7 +191,7 @@ public class PolygonMeshExtrude : MonoBehaviour
         foreach (Mesh mesh in meshes)
         {
             combine[i].mesh = mesh;
-            combine[i].transform = transform.localToWorldMatrix;
+            combine[i].transform = Matrix4x4.identity;
             i++;
         }
 
@@ -289,13 +292,13 @@ public class PolygonMeshExtrude : MonoBehaviour
         Vector3[] verticesArray = verticesList.ToArray();
         int[] triArray = new int[(verticesArray.Length - 2) * 3];
 
-        // Each two pairs of vertices (i, i+1, i+2, i+3) make two triangles. Pairs from
+        // Each two pairs of vertices (i, i+1, i+2, i+3) make two clockwise triangles. Pairs from
         // neighbouring edges are joined as well, and they share the same corner point.
         for (int i = 0; i < verticesArray.Length - 3; i += 2)
         {
             triArray[(i * 3) + 0] = i;
-            triArray[(i * 3) + 1] = i + 1;
-            triArray[(i * 3) + 2] = i + 3;
+            triArray[(i * 3) + 1] = i + 3;
+            triArray[(i * 3) + 2] = i + 1;
 
             triArray[(i * 3) + 3] = i;
             triArray[(i * 3) + 4] = i + 2;

@@ -276,13 +276,13 @@ public class RocketScript : MonoBehaviour {
 
 				// The distance is measured from RocketStartPosition and uses the same squared
 				// comparison as the speed check.
-				if (((Vector2)RocketBody.transform.position - RocketStartPosition).sqrMagnitude > maxDistanceFormStartPosition * maxDistanceFormStartPosition) {
+				if (!isRocketExploded && ((Vector2)RocketBody.transform.position - RocketStartPosition).sqrMagnitude > maxDistanceFormStartPosition * maxDistanceFormStartPosition) {
 					ReplaceRocketBodyWithPieces ();
 					Toast.Show (L.rocketWentTooFar);
 				}
 
 				//Check for broken link
-				if (jointEnginesAndBody == null)
+				if (!isRocketExploded && jointEnginesAndBody == null)
 				{
 					ReplaceRocketBodyWithPieces ();
 				}

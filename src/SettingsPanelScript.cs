@@ -135,7 +135,7 @@ public class SettingsPanelScript : MonoBehaviour
                     GameController.FirstLetterToUpper(L.top) + " " + GameController.FirstLetterToUpper(L.right);
                 break;
             default:
-                PausePositionButton.GetComponent<Text>().text = "Undefined";
+                PausePositionButton.GetComponentInChildren<Text>().text = "Undefined";
                 break;
         }
     }

@@ -50,8 +50,9 @@ public class ThrustImpactSmokeScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Each platform trigger event adds one step per firing engine. The counters are per side and
-    /// shared by all platform colliders, so overlapping several platforms drains more slowly.
+    /// Each platform trigger event sets a firing engine's counter to one step. The counters are per
+    /// side and shared by all platform colliders, so several platforms hold the smoke no longer
+    /// than one.
     /// </summary>
     private void PlaySmoke(string otherTag)
     {
@@ -61,7 +62,7 @@ public class ThrustImpactSmokeScript : MonoBehaviour
             {
                 if (rocket.isLeftEngineFiring)
                 {
-                    framesStayLeft++;
+                    framesStayLeft = 1;
                     lastContactTimeLeft = Time.time;
 
                     if (leftSmokePS.isStopped)
@@ -72,7 +73,7 @@ public class ThrustImpactSmokeScript : MonoBehaviour
 
                 if (rocket.isRightEngineFiring)
                 {
-                    framesStayRight++;
+                    framesStayRight = 1;
                     lastContactTimeRight = Time.time;
 
                     if (rightSmokePS.isStopped && rocket.isRightEngineFiring)

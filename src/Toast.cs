@@ -47,8 +47,8 @@ public class Toast : MonoBehaviour
 	public void init()
 	{
 		// State is static, so only the first Toast that wakes is bound; later instances leave it
-		// unchanged.
-		if (!initialized)
+		// unchanged while that one lives.
+		if (!initialized || selfObj == null)
 		{
 			imgComponents = GetComponentsInChildren<Image>();
 			textObj = text;
@@ -115,6 +115,9 @@ public class Toast : MonoBehaviour
 			prevTime = Time.realtimeSinceStartup;
 			yield return null;
 		}
+		// A Hide that cut the time left to zero stopped the loop before the fade; this last pass
+		// clears the toast.
+		UpdateMethod(0f);
 	}
 
 	public static void Hide(bool abilityToUnhide)
@@ -142,9 +145,8 @@ public class Toast : MonoBehaviour
 		if (hidden)
 		{
 			hidden = false;
-			// The ratio is not clamped, so during the full-alpha phase it exceeds 1; for example
-			// 2.5 / 1 gives 2.5 times the initial alpha.
-			float num = timeLeft / timeForFade;
+			// During the full-alpha phase the ratio is over 1, so it is capped at full alpha.
+			float num = Mathf.Min(timeLeft / timeForFade, 1f);
 			imgComponents[0].color = new Color(imgComponents[0].color.r, imgComponents[0].color.g, imgComponents[0].color.b, initialBckgAlpha * num);
 			imgComponents[1].color = new Color(imgComponents[1].color.r, imgComponents[1].color.g, imgComponents[1].color.b, initialBckg2Alpha * num);
 			textObj.color = new Color(textObj.color.r, textObj.color.g, textObj.color.b, initialTextAlpha * num);
@@ -192,6 +194,8 @@ public class Toast : MonoBehaviour
 			// Example: 3 seconds of full alpha plus 1 second of fade gives timeLeft = 4.
 			timeLeft = timeWithFullAlpha + timeForFade;
 			updateInCoroutine = _updateInCoroutine;
+			// One update at a time: a fade still running would count the time down again.
+			selfScript.StopAllCoroutines();
 			if (_updateInCoroutine)
 			{
 				selfScript.StartUpdateCoroutine();

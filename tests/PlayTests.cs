@@ -131,6 +131,7 @@ public class PlayTests
 			g.Run ("touch 400 540 1500 540 20");
 			Assert.True (body.position.y > g.Controller.RocketPosition.transform.position.y + 0.5f);
 			string pause = g.Run ("press Escape");
+			Assert.Equal (g.Controller.BlurSizeDefault, g.Controller.GetComponent<UnityStandardAssets.ImageEffects.BlurOptimized> ().blurSize);
 			Assert.Contains ("ResumeButtonLabel: Resume", pause);
 			Assert.Contains ("RestartButtonLabel: Restart", pause);
 			Assert.Contains ("MenuButtonLabel: Menu", pause);

@@ -1,4 +1,5 @@
-// Rules of the mesh builders: Triangulator, DelaunayDemo (with the triangulator stand-in) and MeshCreateFromPoints.
+// Rules of the mesh builders: Triangulator, DelaunayDemo (with the triangulator stand-in), MeshCreateFromPoints,
+// PolygonMeshExtrude and PolygonMesh.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -194,5 +195,60 @@ public class RuleMeshTests : IDisposable
 		Assert.Equal (new[] { "triangle1", "triangle5", "triangle7" }, parts.Select (p => p.name));
 		// The collider runs around the cell: top-left, bottom-left, bottom-right, top-right.
 		Assert.Equal (new[] { new Vector2 (-1, 1), new Vector2 (-1, 0), new Vector2 (0, 0), new Vector2 (0, 1) }, parts [0].GetComponent<PolygonCollider2D> ().points);
+
+		// A mesh left uncoloured breaks into white pieces.
+		g = Grid (MeshCreateFromPoints.ColorizeMode.DontColor);
+		parts = g.BreakMeshOnParts ();
+		Assert.Equal (8, parts.Count);
+		Assert.Equal (Color.white, parts [7].GetComponent<MeshFilter> ().sharedMesh.colors [2]);
+	}
+
+	static T Outlined<T>(float halfWidth, float halfHeight) where T : Component
+	{
+		GameObject go = new GameObject ("Outlined");
+		go.AddComponent<PolygonCollider2D> ().points = new[] { new Vector2 (-halfWidth, -halfHeight), new Vector2 (halfWidth, -halfHeight), new Vector2 (halfWidth, halfHeight), new Vector2 (-halfWidth, halfHeight) };
+		go.AddComponent<MeshFilter> ();
+		go.AddComponent<MeshRenderer> ();
+		return go.AddComponent<T> ();
+	}
+
+	[Fact]
+	public void ExtrudedPolygonStaysInItsObjectsSpaceWithClockwiseBorderTriangles()
+	{
+		// Turned and scaled: the renderer does that, the mesh keeps the outline.
+		PolygonMeshExtrude both = Outlined<PolygonMeshExtrude> (3, 1);
+		both.transform.rotation = Quaternion.Euler (0, 0, 90);
+		both.transform.localScale = new Vector3 (2, 2, 1);
+		both.extrudeMax = 0;
+		PolygonMeshExtrude border = Outlined<PolygonMeshExtrude> (3, 1);
+		border.createBasicMesh = false;
+		border.colorEachTriangleRandomColorOfTwo = true;
+		border.extrudeMin = 0.1f;
+		Engine.Frame ();
+
+		Vector3[] v = both.GetComponent<MeshFilter> ().sharedMesh.vertices;
+		Assert.Equal (-3f, v.Min (p => p.x), 3);
+		Assert.Equal (1f, v.Max (p => p.y), 3);
+		Mesh m = border.GetComponent<MeshFilter> ().sharedMesh;
+		v = m.vertices;
+		int[] t = m.triangles;
+		Assert.Equal (v.Length, m.colors.Length);
+		for (int i = 0; i < t.Length; i += 3) {
+			Assert.True (Signed (v [t [i]], v [t [i + 1]], v [t [i + 2]]) < 1e-5f, "triangle " + i / 3 + " is not clockwise");
+		}
+	}
+
+	[Fact]
+	public void MountainsSharingAMaterialEachKeepTheirColours()
+	{
+		Material shared = new Material (Shader.Find ("Gradient"));
+		PolygonMesh near = Outlined<PolygonMesh> (3, 1), far = Outlined<PolygonMesh> (3, 1);
+		near.material = far.material = shared;
+		near.topColor = Color.green;
+		far.topColor = Color.blue;
+		Engine.Frame ();
+		Assert.Equal (Color.green, near.GetComponent<MeshRenderer> ().material.GetColor ("_Color2"));
+		Assert.Equal (Color.blue, far.GetComponent<MeshRenderer> ().material.GetColor ("_Color2"));
+		Assert.Equal (Color.clear, shared.GetColor ("_Color2"));
 	}
 }

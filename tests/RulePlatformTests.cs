@@ -174,7 +174,16 @@ public class RulePlatformTests : IDisposable
 		MoveRotatePlatformScript held = Orbit (MoveRotatePlatformScript.Rotation.FullCircleLooping, 40);
 		TriggerScript t = Trigger ();
 		held.triggerObjectScriptList = new System.Collections.Generic.List<TriggerScript> { t };
+		// Started a quarter turn round the pivot and about itself: its pivot end sits on the centre.
+		MoveRotatePlatformScript turned = Orbit (MoveRotatePlatformScript.Rotation.FullCircleLooping, 50);
+		turned.transform.position = new Vector3 (4, 50, 0);
+		turned.transform.localScale = new Vector3 (4, 1, 1);
+		turned.GetComponent<PlatformController> ().pivot = new Vector2 (0, 0.5f);
+		turned.RotateOnStartAngle = 90;
+		turned.RotateOnStartSelfAngle = 90;
+		turned.triggerObjectScriptList = new System.Collections.Generic.List<TriggerScript> { Trigger () };
 		Frames (10);
+		Near (0, 54, turned.transform);
 		Near (2 * Mathf.Cos (18 * Mathf.Deg2Rad), 2 * Mathf.Sin (18 * Mathf.Deg2Rad), full.transform);
 		Assert.Equal (0f, full.transform.rotation.eulerAngles.z, 2);
 		Assert.Equal (18f, self.transform.rotation.eulerAngles.z, 2);

@@ -1,4 +1,4 @@
-// Rules of the small UI pieces: TimerScript, LevelListItemScript, HintScript and Toast.
+// Rules of the small UI pieces: TimerScript, LevelListItemScript, HintScript, Toast and MessageText.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -195,6 +195,28 @@ public class RuleUiTests
 			Toast.Show ("paused", 0.1f, 0.1f, true);
 			Frames (15);
 			Assert.Equal (string.Empty, text.text);
+			Toast.Show ("hidden", 5f, 1f, true);
+			Toast.Hide (false);
+			Frames (2);
+			Assert.Equal (0f, background.color.a);
+		}
+	}
+
+	[Fact]
+	public void MessageTextAndToastOfANewSceneTakeOverFromDestroyedOnes()
+	{
+		using (var g = new Game ()) {
+			foreach (GameObject old in new[] { MessageText.selfObj, g.Controller.toast.gameObject }) {
+				old.SetActive (false);
+				GameObject fresh = Object.Instantiate (old);
+				Object.Destroy (old);
+				Frames (1);
+				fresh.SetActive (true);
+			}
+			MessageText.Show ("again");
+			Toast.Show ("again");
+			Assert.Equal ("again", Object.FindObjectOfType<MessageText> ().text.text);
+			Assert.Equal ("again", Object.FindObjectOfType<Toast> ().text.text);
 		}
 	}
 }

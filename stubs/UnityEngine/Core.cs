@@ -228,6 +228,7 @@ namespace UnityEngine
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_MethodName == methodName); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 	}
 
 	public class Transform : Component, IEnumerable
