@@ -33,7 +33,7 @@ public class Cannon : MonoBehaviour
         // time, so the gaps are never shorter than timeBetweenShots.
         if (Time.time > nextShotTime)
         {
-            GameObject projectile = Instantiate(projectilePrefab, projectileSpawn.position, projectileSpawn.rotation) as GameObject;
+            GameObject projectile = Instantiate(projectilePrefab, projectileSpawn.position, projectileSpawn.rotation);
 
             // Projectiles in the first level pack get the ambient imitation material and a white
             // tint.

@@ -28,7 +28,7 @@ public class CircleMeshScript : MonoBehaviour {
 		// Each step turns the outline point by this angle about z. With 32 points the step is
 		// 11.25 degrees, and the last point lands back on vertex 1's position as a separate,
 		// duplicate vertex.
-		float angle = 360f / (float)numOfPoints;
+		float angle = 360f / numOfPoints;
 
 		List<Vector3> vertices = new List<Vector3> ();
 		List<int> triangles = new List<int> ();

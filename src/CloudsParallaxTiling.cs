@@ -30,7 +30,7 @@ public class CloudsParallaxTiling : MonoBehaviour {
 		// At most one neighbour is spawned per frame. The clone gets this tile as its opposite
 		// buddy, so it never spawns back over this one.
 		if (cam.transform.position.x + camWidhtSize > rightCloudPosition && rightBuddy == null) {
-			rightBuddy = Instantiate (gameObject, transform.position + new Vector3 (cloudsWidth, 0, 0), transform.rotation) as GameObject;
+			rightBuddy = Instantiate (gameObject, transform.position + new Vector3 (cloudsWidth, 0, 0), transform.rotation);
 
 			CloudsParallaxTiling rightCPT = rightBuddy.GetComponent<CloudsParallaxTiling> ();
 			rightCPT.cam = cam;
@@ -38,7 +38,7 @@ public class CloudsParallaxTiling : MonoBehaviour {
 
 			rightBuddy.transform.parent = transform.parent;
 		} else if (cam.transform.position.x - camWidhtSize < leftCloudPosition && leftBuddy == null){
-			leftBuddy = Instantiate (gameObject, transform.position + new Vector3 (-cloudsWidth, 0, 0), transform.rotation) as GameObject;
+			leftBuddy = Instantiate (gameObject, transform.position + new Vector3 (-cloudsWidth, 0, 0), transform.rotation);
 
 			CloudsParallaxTiling leftCPT = leftBuddy.GetComponent<CloudsParallaxTiling> ();
 			leftCPT.cam = cam;

@@ -369,7 +369,7 @@ public class GameController : MonoBehaviour
 				ToolCanvas.PlayButton.gameObject.SetActive (false);
 				ToolCanvas.SettingsButton.gameObject.SetActive (false);
 				ToolCanvas.AboutButton.gameObject.SetActive (false);
-				ToolCanvas.failedLoadSettingsPanel = Instantiate (ToolCanvas.prefabToolFailedLoadSettings) as GameObject;
+				ToolCanvas.failedLoadSettingsPanel = Instantiate (ToolCanvas.prefabToolFailedLoadSettings);
 				ToolCanvas.failedLoadSettingsPanel.transform.SetParent (ToolCanvas.gameObject.transform, false);
 				gaLogScreen(gaScreenFailedLoadSettings);
 			}
@@ -530,7 +530,7 @@ public class GameController : MonoBehaviour
 
 						//Landing Site making
 						ParticleSystem match = loadedLevel.GetComponent<LevelPrefabScript> ().LandingSite.GetComponent<ParticleSystem> ();
-						GameObject newLandingSite = Instantiate (landingPSprefab, match.transform.position, match.transform.rotation) as GameObject;
+						GameObject newLandingSite = Instantiate (landingPSprefab, match.transform.position, match.transform.rotation);
 						ParticleSystem landingPSpartic = newLandingSite.GetComponent<ParticleSystem> ();
 						BoxCollider2D lBCMatch = match.GetComponent<BoxCollider2D> ();
 						BoxCollider2D lBPMatch = landingPSpartic.gameObject.GetComponent<BoxCollider2D> ();
@@ -850,10 +850,10 @@ public class GameController : MonoBehaviour
 			LandingSite = null;
 		}
 
-		loadedLevel = Instantiate (prefabOfLevel) as GameObject;
+		loadedLevel = Instantiate (prefabOfLevel);
 		LevelPrefabScript lps = loadedLevel.GetComponent<LevelPrefabScript> ();
 		RocketPosition = lps.RocketPosition;
-		rocket = (Instantiate (GetRocketPrefab(global.rocketSkin), RocketPosition.transform.position, Quaternion.identity) as GameObject).GetComponent<RocketScript>();
+		rocket = Instantiate (GetRocketPrefab(global.rocketSkin), RocketPosition.transform.position, Quaternion.identity).GetComponent<RocketScript>();
 		rocket.RocketStartPosition = RocketPosition.transform.position;
 		LandingSite = lps.LandingSite;
 
@@ -886,7 +886,7 @@ public class GameController : MonoBehaviour
 			rocket.Destroy ();
 			rocket = null;
 		}
-		rocket = (Instantiate (GetRocketPrefab(rocketType), RocketPosition.transform.position, Quaternion.identity) as GameObject).GetComponent<RocketScript>();
+		rocket = Instantiate (GetRocketPrefab(rocketType), RocketPosition.transform.position, Quaternion.identity).GetComponent<RocketScript>();
 		rocket.RocketStartPosition = RocketPosition.transform.position;
 	}
 
@@ -1146,7 +1146,7 @@ public class GameController : MonoBehaviour
 			const int maxDistToShowCompass = 60;
 			// Alpha is 0 at the arrow's own distance and rises to 1 at 60 units. At 36 units it is
 			// about 0.5.
-			float colorAngle = Mathf.Clamp((distance - initialDistance)/((float)maxDistToShowCompass - initialDistance), 0, 1);
+			float colorAngle = Mathf.Clamp((distance - initialDistance)/(maxDistToShowCompass - initialDistance), 0, 1);
 
 			Color fullColor = new Color(255/255f, 112/255f, 64/255f);
 			const int blueStartDistance = maxDistToShowCompass + 10; const int blueFinishDistance = blueStartDistance + 200;
@@ -1154,7 +1154,7 @@ public class GameController : MonoBehaviour
 			// clamps anything farther than that.
 			if (distance > blueStartDistance) {
 				Color blueColor = Color.blue;
-				fullColor = Color.Lerp (fullColor, blueColor, ((float)distance - blueStartDistance)/((float)blueFinishDistance - blueStartDistance));
+				fullColor = Color.Lerp (fullColor, blueColor, (distance - blueStartDistance)/(blueFinishDistance - blueStartDistance));
 			}
 
 			Color yellowColor = new Color (fullColor.r, fullColor.g, fullColor.b, colorAngle);

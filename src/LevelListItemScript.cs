@@ -142,7 +142,7 @@ public class LevelListItemScript : MonoBehaviour, IPointerClickHandler
                 // The row is made taller so the layout has room for the unlock panel.
                 layoutElement.minHeight = 220f;
                 
-                UnlockLevelPanel = Instantiate(UnlockLevelPanelPrefab) as GameObject;
+                UnlockLevelPanel = Instantiate(UnlockLevelPanelPrefab);
                 UnlockLevelPanel.transform.SetParent(gameObject.transform, false);
 
                 UnlockLevelPanel.GetComponent<UnlockLevelPanelScript>().levelListItemScript = this;

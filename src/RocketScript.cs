@@ -246,7 +246,7 @@ public class RocketScript : MonoBehaviour {
 					}
 						
 					foreach (GameObject fireworksPrefab in fireworksPrefabs) {
-						GameObject tempFireworks = (GameObject)Instantiate (fireworksPrefab);
+						GameObject tempFireworks = Instantiate (fireworksPrefab);
 						tempFireworks.transform.position = fireworksPosTransform.position;
 						// Fireworks are parented to the body so they move with it.
 						tempFireworks.transform.SetParent (RocketBody.transform);
@@ -374,10 +374,10 @@ public class RocketScript : MonoBehaviour {
 		bool attachModel = false;
 
 		if (attachModel) {
-			GameObject tempRocketBodyPieces = (GameObject)Instantiate (prefabRocketBodyPieces, RocketBody.transform.position, RocketBody.transform.rotation);
+			GameObject tempRocketBodyPieces = Instantiate (prefabRocketBodyPieces, RocketBody.transform.position, RocketBody.transform.rotation);
 			tempRocketBodyPieces.transform.SetParent(gameObject.transform);
 
-			explosion = (GameObject)Instantiate (prefabExplosion, RocketBody.transform.position, Quaternion.identity);
+			explosion = Instantiate (prefabExplosion, RocketBody.transform.position, Quaternion.identity);
 
 			//Tying burning fire to the bodies
 			//Takes the component first of the middle body part, this is the body itself
@@ -385,7 +385,7 @@ public class RocketScript : MonoBehaviour {
 			GameObject RocketBodyPart = tempRocketBodyPieces.GetComponent<RocketBodyPiecesScript> ().rocketBodyPiece1;
 
 			//Instantiate fire simulation on the rocket body
-			burningWithSmokeObj = (GameObject)Instantiate (prefabBurningWithSmoke);
+			burningWithSmokeObj = Instantiate (prefabBurningWithSmoke);
 			//Attach fire particle simulation to the body
 			burningWithSmokeObj.GetComponent<FollowObject> ().objectToFollow = RocketBodyPart;
 
@@ -446,7 +446,7 @@ public class RocketScript : MonoBehaviour {
 
 			GetComponentInChildren<MeshCreateFromPoints> ().meshRenderer.enabled = false;
 
-			explosion = (GameObject)Instantiate (prefabExplosion, RocketBody.transform.position, Quaternion.identity);
+			explosion = Instantiate (prefabExplosion, RocketBody.transform.position, Quaternion.identity);
 
 			//Explosion
 			{

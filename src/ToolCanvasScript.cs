@@ -174,7 +174,7 @@ public class ToolCanvasScript : MonoBehaviour
 		PlayClick ();
 		setMainMenuScreen (false);
 		GameController.instance.currentScreen = ScreenType.SettingsScreen;
-		settingsPanel = Instantiate (prefabSettingsPanel) as SettingsPanelScript;
+		settingsPanel = Instantiate (prefabSettingsPanel);
 		settingsPanel.transform.SetParent (transform, false);
 		MoveCameraTo (GameController.instance.camSettingsPosition, GameController.instance.cameraMenuSize);
 		GameController.instance.gaLogScreen (GameController.gaScreenSettingsMenu);
@@ -186,7 +186,7 @@ public class ToolCanvasScript : MonoBehaviour
 		PlayClick ();
 		setMainMenuScreen (false);
 		GameController.instance.currentScreen = ScreenType.AboutScreen;
-		aboutPanel = Instantiate (prefabAboutPanel) as GameObject;
+		aboutPanel = Instantiate (prefabAboutPanel);
 		aboutPanel.transform.SetParent (transform, false);
 		aboutPanel.transform.Find ("CreatedText").GetComponent<Text> ().text = GameController.FirstLetterToUpper (L.created);
 		aboutPanel.transform.Find ("WithHelpOfText").GetComponent<Text> ().text = GameController.FirstLetterToUpper (L.withHelpOf);
@@ -204,7 +204,7 @@ public class ToolCanvasScript : MonoBehaviour
 		// The screen is set first: SetRocketForWorkshopScreen checks it two frames later.
 		GameController.instance.currentScreen = ScreenType.WorkshopScreen;
 		GameController.instance.SetRocketForWorkshopScreen ();
-		workshopPanel = Instantiate (prefabWorkshopPanel) as WorkshopPanelScript;
+		workshopPanel = Instantiate (prefabWorkshopPanel);
 		workshopPanel.transform.SetParent (transform, false);
 		MoveCameraTo (GameController.instance.camWorkshopPosition, GameController.instance.cameraWorkshopSize);
 		GameController.instance.gaLogScreen (GameController.gaScreenWorkshopMenu);
@@ -297,7 +297,7 @@ public class ToolCanvasScript : MonoBehaviour
 		SetBackButtonMode (BackButtonMode.BackButton);
 		ClearLevelsPanel ();
 		foreach (LevelPack lp in gc.levelPacksList) {
-			LevelPackListItemScript item = Instantiate (prefabLevelPackListItem) as LevelPackListItemScript;
+			LevelPackListItemScript item = Instantiate (prefabLevelPackListItem);
 			item.transform.SetParent (levelsPanel.gridWithItems.transform, false);
 			int levelPackIndex = gc.getLevelPackIndex (lp.id);
 			item.set (lp.id, lp.name, gc.getNumberOfCompletedLevelsInLevelPack (levelPackIndex), lp.levelsList.Count);
@@ -329,7 +329,7 @@ public class ToolCanvasScript : MonoBehaviour
 		LevelPack lp = gc.getLevelPack (levelPackId);
 		for (int i = 0; i < lp.levelsList.Count; i++) {
 			Level level = lp.levelsList [i];
-			LevelListItemScript item = Instantiate (prefabLevelListItem) as LevelListItemScript;
+			LevelListItemScript item = Instantiate (prefabLevelListItem);
 			item.transform.SetParent (levelsPanel.gridWithItems.transform, false);
 			item.maskRT = levelsPanel.maskRT;
 			item.canvas = GetComponent<Canvas> ();
@@ -373,7 +373,7 @@ public class ToolCanvasScript : MonoBehaviour
 	private void ClearLevelsPanel ()
 	{
 		if (levelsPanel == null) {
-			levelsPanel = Instantiate (prefabLevelsPanel) as LevelsPanelScript;
+			levelsPanel = Instantiate (prefabLevelsPanel);
 			levelsPanel.transform.SetParent (transform, false);
 		}
 		foreach (Transform child in levelsPanel.gridWithItems.transform) {
@@ -405,7 +405,7 @@ public class ToolCanvasScript : MonoBehaviour
 		PlayClick ();
 		gc.global.hardcore = !gc.global.hardcore;
 		if (gc.global.hardcore && !gc.global.hardcoreDescriptionShowed) {
-			hardcoreDescriptionPanel = Instantiate (prefabHardcoreModeDescriptionPanel) as HardcoreModeDescriptionPanelScript;
+			hardcoreDescriptionPanel = Instantiate (prefabHardcoreModeDescriptionPanel);
 			hardcoreDescriptionPanel.transform.SetParent (transform, false);
 			hardcoreDescriptionPanel.okButton.onClick.AddListener (() => { CloseHardcoreModeDescriptionPanel (); });
 			gc.global.hardcoreDescriptionShowed = true;
@@ -441,7 +441,7 @@ public class ToolCanvasScript : MonoBehaviour
 		PlayClick ();
 		gc.currentScreen = ScreenType.PlayPausedScreen;
 		BackButton.gameObject.SetActive (false);
-		pausePanel = Instantiate (prefabPausePanel) as GameObject;
+		pausePanel = Instantiate (prefabPausePanel);
 		pausePanel.transform.SetParent (transform, false);
 		pausePanel.transform.Find ("ResumeButton").GetComponentInChildren<Text> ().text = GameController.FirstLetterToUpper (L.resume);
 		pausePanel.transform.Find ("RestartButton").GetComponentInChildren<Text> ().text = GameController.FirstLetterToUpper (L.restart);
@@ -537,7 +537,7 @@ public class ToolCanvasScript : MonoBehaviour
 		if (unlockLevelPanelInGame != null) {
 			return;
 		}
-		unlockLevelPanelInGame = Instantiate (prefabUnlockLevelPanelInGame) as UnlockLevelPanelInGameScript;
+		unlockLevelPanelInGame = Instantiate (prefabUnlockLevelPanelInGame);
 		unlockLevelPanelInGame.transform.SetParent (transform, false);
 		unlockLevelPanelInGame.toolCanvasScript = this;
 		GameController.instance.gaLogScreen (GameController.gaScreenUnlockNextLevel);
@@ -592,7 +592,7 @@ public class ToolCanvasScript : MonoBehaviour
 		if (rateGamePanel != null) {
 			return;
 		}
-		rateGamePanel = Instantiate (prefabRateGamePanel) as RateGamePanelScript;
+		rateGamePanel = Instantiate (prefabRateGamePanel);
 		rateGamePanel.transform.SetParent (transform, false);
 		rateGamePanel.RateGameButton.onClick.AddListener (() => { RateGameButtonTouched (); });
 		rateGamePanel.CancelButton.onClick.AddListener (() => { CloseRateGamePanel (); });

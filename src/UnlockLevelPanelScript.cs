@@ -36,7 +36,7 @@ public class UnlockLevelPanelScript : MonoBehaviour
             LayoutElement temp = levelListItemScript.GetComponent<LayoutElement>();
             temp.minHeight = temp.minHeight + 80;
             
-            nextLevelButton = Instantiate(nextLevelButtonPrefab) as Button;
+            nextLevelButton = Instantiate(nextLevelButtonPrefab);
             nextLevelButton.transform.SetParent(gameObject.transform, false);
             nextLevelButton.GetComponentInChildren<Text>().text = GameController.FirstLetterToUpper(L.doesNotShowVideo)+"?";
             nextLevelButton.onClick.AddListener(() => { DoesNotShowAdsButtonTouched(); });
@@ -54,7 +54,7 @@ public class UnlockLevelPanelScript : MonoBehaviour
             nextLevelButton.onClick.RemoveAllListeners();
             nextLevelButton.onClick.AddListener(() => { NextLevelButtonClicked(); });
 
-            nextLevelTextDescr = Instantiate(nextLevelTextDescrPrefab) as Text;
+            nextLevelTextDescr = Instantiate(nextLevelTextDescrPrefab);
             nextLevelTextDescr.text = "- "+L.unlockLevelAfterDelay;
             nextLevelTextDescr.transform.SetParent(gameObject.transform, false);
             RectTransform RT = nextLevelTextDescr.GetComponent<RectTransform>();
