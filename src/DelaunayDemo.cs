@@ -41,10 +41,6 @@ public class DelaunayDemo : MonoBehaviour
         DontColor
     }
 
-    public DelaunayDemo()
-    {
-    }
-
     /// <summary>
     /// Grows the running bounding box to include the point; the first point after a reset sets all
     /// four limits.

@@ -1498,7 +1498,7 @@ public class GameController : MonoBehaviour
 		bool resultOfFind = levelsDictionaryFailedCount.TryGetValue (getResourceLabyrinthLevelName (levelPackId, levelId), out currentCount);
 
 		// A missing entry yields 0, so the first failure is stored as 1.
-		currentCount = ++currentCount;
+		currentCount++;
 		instance.gaLogEvent ("Lost(Level:FailCount)", getResourceLabyrinthLevelName (levelPackId, levelId), currentCount.ToString (), 1);
 		if (!resultOfFind) {
 			levelsDictionaryFailedCount.Add (levelPackId.ToString ("00") + "-" + levelId.ToString ("00"), currentCount);

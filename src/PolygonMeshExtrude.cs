@@ -94,23 +94,18 @@ public class PolygonMeshExtrude : MonoBehaviour
         {
             // The border strip and the flat fill are built separately and merged into one mesh for
             // a single filter.
-            Mesh tMesh = this.CreateExtrudeMesh(colliderPoints);
-            Mesh tMesh2 = this.CreateMesh(colliderPoints, new Vector2());
-            List<Mesh> tList = new List<Mesh>();
-            tList.Add(tMesh);
-            tList.Add(tMesh2);
-            Mesh tMesh3 = this.combineMeshes(tList);
-            filter.mesh = tMesh3;        
+            List<Mesh> meshes = new List<Mesh>();
+            meshes.Add(this.CreateExtrudeMesh(colliderPoints));
+            meshes.Add(this.CreateMesh(colliderPoints, new Vector2()));
+            filter.mesh = this.combineMeshes(meshes);
         }
         else if (createBasicMesh)
         {
-            Mesh tMesh2 = this.CreateMesh(colliderPoints, new Vector2());
-            filter.mesh = tMesh2;
+            filter.mesh = this.CreateMesh(colliderPoints, new Vector2());
         }
         else if (extrudeMesh)
         {
-            Mesh tMesh = this.CreateExtrudeMesh(colliderPoints);
-            filter.mesh = tMesh;
+            filter.mesh = this.CreateExtrudeMesh(colliderPoints);
         }
         else 
         {

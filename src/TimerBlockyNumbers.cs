@@ -50,7 +50,6 @@ public class TimerBlockyNumbers : MonoBehaviour
         // Audio variables
         bool clickedAudioOne = false;
         bool clickedAudioTwo = false;
-        bool clickedAudioThree = false;
 
         timeElapsed = 0f;
         timeSinceStartup = Time.realtimeSinceStartup;
