@@ -136,8 +136,8 @@ public class DelaunayDemo : MonoBehaviour
                 {
                     Vector2 origCoord = new Vector2(i, j) + Vector2.one * boxDistance * 0.5f;
                     float angle = UnityEngine.Random.Range(0, 2 * Mathf.PI);
-                    float point = UnityEngine.Random.Range(0f, circleDistance);
-                    Vector2 deviation = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * point;
+                    float radius = UnityEngine.Random.Range(0f, circleDistance);
+                    Vector2 deviation = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * radius;
                     deviation += origCoord;
                     bool inAnyContour = false;
                     for (int k = 0; k < outlinePolygons.Length; k++)

@@ -529,26 +529,26 @@ public class GameController : MonoBehaviour
 						}
 
 						//Landing Site making
-						ParticleSystem match = loadedLevel.GetComponent<LevelPrefabScript> ().LandingSite.GetComponent<ParticleSystem> ();
-						GameObject newLandingSite = Instantiate (landingPSprefab, match.transform.position, match.transform.rotation);
-						ParticleSystem landingPSpartic = newLandingSite.GetComponent<ParticleSystem> ();
-						BoxCollider2D lBCMatch = match.GetComponent<BoxCollider2D> ();
-						BoxCollider2D lBPMatch = landingPSpartic.gameObject.GetComponent<BoxCollider2D> ();
+						ParticleSystem levelLandingParticles = loadedLevel.GetComponent<LevelPrefabScript> ().LandingSite.GetComponent<ParticleSystem> ();
+						GameObject newLandingSite = Instantiate (landingPSprefab, levelLandingParticles.transform.position, levelLandingParticles.transform.rotation);
+						ParticleSystem newLandingParticles = newLandingSite.GetComponent<ParticleSystem> ();
+						BoxCollider2D levelLandingCollider = levelLandingParticles.GetComponent<BoxCollider2D> ();
+						BoxCollider2D newLandingCollider = newLandingParticles.gameObject.GetComponent<BoxCollider2D> ();
 						// The new pad keeps the old collider's width and x offset. Its height and
 						// y offset are fixed values, independent of the prefab's own pad.
 						float landingColliderHeight = 0.66f;
 						float landingColliderOffsetY = 0.17f;
-						lBPMatch.size = new Vector2 (lBCMatch.size.x, landingColliderHeight);
-						lBPMatch.offset = new Vector2 (lBCMatch.offset.x, landingColliderOffsetY);
+						newLandingCollider.size = new Vector2 (levelLandingCollider.size.x, landingColliderHeight);
+						newLandingCollider.offset = new Vector2 (levelLandingCollider.offset.x, landingColliderOffsetY);
 
 						LandingSite = newLandingSite;
-						landingPSpartic.SetEmissionRate(match.GetEmissionRate());
-						newLandingSite.transform.parent = match.transform.parent;
+						newLandingParticles.SetEmissionRate(levelLandingParticles.GetEmissionRate());
+						newLandingSite.transform.parent = levelLandingParticles.transform.parent;
 						// Particles spread across the pad width: half the collider width as the
 						// radius.
-						landingPSpartic.SetShapeRadius(lBPMatch.size.x / 2f);
-						Destroy (match.gameObject);
-						loadedLevel.GetComponent<LevelPrefabScript> ().LandingSite = landingPSpartic.gameObject;
+						newLandingParticles.SetShapeRadius(newLandingCollider.size.x / 2f);
+						Destroy (levelLandingParticles.gameObject);
+						loadedLevel.GetComponent<LevelPrefabScript> ().LandingSite = newLandingParticles.gameObject;
 
 						// Hints from earlier levels are cleared. CompassText is kept because it
 						// lives on the same canvas.

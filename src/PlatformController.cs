@@ -55,7 +55,7 @@ public class PlatformController : MonoBehaviour {
     public bool positionChanged = false;
     [HideInInspector]
     public bool angleChanged = false;
-    bool setCurrentPositionAndAngleCount = false;
+    bool currentPositionAndAngleSet = false;
 
     void Awake() {
         rb2D = GetComponent<Rigidbody2D>();
@@ -88,11 +88,11 @@ public class PlatformController : MonoBehaviour {
     /// first, including deltaPivotVector.
     /// </summary>
     public void setCurrentPositionAndAngleAtStart() {
-        if (!setCurrentPositionAndAngleCount) {
+        if (!currentPositionAndAngleSet) {
             currentPosition = transform.position;
             currentAngleZ = transform.rotation.eulerAngles.z;
             calculateDeltaPivot();
-            setCurrentPositionAndAngleCount = true;
+            currentPositionAndAngleSet = true;
         }
     }
 

@@ -38,17 +38,17 @@ public class PolygonMeshExtrude : MonoBehaviour
     /// </summary>
     public void ProcessMeshCreation()
     {
-        Collider2D n = GetComponent<Collider2D>();
+        Collider2D collider = GetComponent<Collider2D>();
         Vector2[] colliderPoints = null;
 
         // Exact type checks, so a subclass of either collider is treated as no collider.
-        if (n != null && n.GetType() == typeof(PolygonCollider2D))
+        if (collider != null && collider.GetType() == typeof(PolygonCollider2D))
         {
-            colliderPoints = (n as PolygonCollider2D).points;
+            colliderPoints = (collider as PolygonCollider2D).points;
         }
-        else if (n != null && n.GetType() == typeof(BoxCollider2D))
+        else if (collider != null && collider.GetType() == typeof(BoxCollider2D))
         {
-            BoxCollider2D boxCollider = (BoxCollider2D)n;
+            BoxCollider2D boxCollider = (BoxCollider2D)collider;
             Vector2 size = boxCollider.size;
             Vector2 offset = boxCollider.offset;
             float yTop = offset.y + size.y / 2.0f;
@@ -57,15 +57,14 @@ public class PolygonMeshExtrude : MonoBehaviour
             float xRight = offset.x + size.x / 2.0f;
             Vector3 topLeft = new Vector2(xLeft, yTop);
             Vector3 topRight = new Vector2(xRight, yTop);
-            // The names of these two corners are swapped, but the order stored below still walks
-            // the box top-left, top-right, bottom-right, bottom-left around its edge.
-            Vector3 bottomRight = new Vector2(xLeft, yBottom);
-            Vector3 bottomLeft = new Vector2(xRight, yBottom);
+            Vector3 bottomLeft = new Vector2(xLeft, yBottom);
+            Vector3 bottomRight = new Vector2(xRight, yBottom);
+            // The corners are stored in order around the box's edge.
             colliderPoints = new Vector2[4];
             colliderPoints[0] = topLeft;
             colliderPoints[1] = topRight;
-            colliderPoints[2] = bottomLeft;
-            colliderPoints[3] = bottomRight;
+            colliderPoints[2] = bottomRight;
+            colliderPoints[3] = bottomLeft;
         }
 
         if (colliderPoints == null)

@@ -80,14 +80,14 @@ public class Toast : MonoBehaviour
 			// timeForFade = 1 and timeLeft = 0.25, alpha is a quarter of its initial value.
 			if (timeLeft < timeForFade)
 			{
-				float num = timeLeft / timeForFade;
-				if (num < 0f)
+				float alphaRatio = timeLeft / timeForFade;
+				if (alphaRatio < 0f)
 				{
-					num = 0f;
+					alphaRatio = 0f;
 				}
-				imgComponents[0].color = new Color(imgComponents[0].color.r, imgComponents[0].color.g, imgComponents[0].color.b, initialBckgAlpha * num);
-				imgComponents[1].color = new Color(imgComponents[1].color.r, imgComponents[1].color.g, imgComponents[1].color.b, initialBckg2Alpha * num);
-				text.color = new Color(text.color.r, text.color.g, text.color.b, initialTextAlpha * num);
+				imgComponents[0].color = new Color(imgComponents[0].color.r, imgComponents[0].color.g, imgComponents[0].color.b, initialBckgAlpha * alphaRatio);
+				imgComponents[1].color = new Color(imgComponents[1].color.r, imgComponents[1].color.g, imgComponents[1].color.b, initialBckg2Alpha * alphaRatio);
+				text.color = new Color(text.color.r, text.color.g, text.color.b, initialTextAlpha * alphaRatio);
 				if (timeLeft <= 0f)
 				{
 					// Clearing the text lets the next ShowAppend start fresh instead of appending
@@ -146,10 +146,10 @@ public class Toast : MonoBehaviour
 		{
 			hidden = false;
 			// During the full-alpha phase the ratio is over 1, so it is capped at full alpha.
-			float num = Mathf.Min(timeLeft / timeForFade, 1f);
-			imgComponents[0].color = new Color(imgComponents[0].color.r, imgComponents[0].color.g, imgComponents[0].color.b, initialBckgAlpha * num);
-			imgComponents[1].color = new Color(imgComponents[1].color.r, imgComponents[1].color.g, imgComponents[1].color.b, initialBckg2Alpha * num);
-			textObj.color = new Color(textObj.color.r, textObj.color.g, textObj.color.b, initialTextAlpha * num);
+			float alphaRatio = Mathf.Min(timeLeft / timeForFade, 1f);
+			imgComponents[0].color = new Color(imgComponents[0].color.r, imgComponents[0].color.g, imgComponents[0].color.b, initialBckgAlpha * alphaRatio);
+			imgComponents[1].color = new Color(imgComponents[1].color.r, imgComponents[1].color.g, imgComponents[1].color.b, initialBckg2Alpha * alphaRatio);
+			textObj.color = new Color(textObj.color.r, textObj.color.g, textObj.color.b, initialTextAlpha * alphaRatio);
 		}
 	}
 

@@ -116,10 +116,10 @@ public class UnlockLevelPanelInGameScript : MonoBehaviour {
         int amount = 1;
         // Adds one to canUnL for each click.
         GameController.instance.global.canUnL += amount;
-        string z = "PlayScreen Amount = " + amount;
-        z += " !UNITY_WINRT";
+        string metric = "PlayScreen Amount = " + amount;
+        metric += " !UNITY_WINRT";
 
-        GameController.instance.gaLogEvent("NextLevelUnlock", z, string.Empty, 1);
+        GameController.instance.gaLogEvent("NextLevelUnlock", metric, string.Empty, 1);
         
         StartCoroutine(ProcessGettingRewardWhileUnlockLevelPanelActiveCoroutine());
     }

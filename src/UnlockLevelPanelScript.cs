@@ -33,8 +33,8 @@ public class UnlockLevelPanelScript : MonoBehaviour
             RectTransform RT = gameObject.GetComponent<RectTransform>();
             RT.sizeDelta = new Vector2(RT.sizeDelta.x, RT.sizeDelta.y + 80);
 
-            LayoutElement temp = levelListItemScript.GetComponent<LayoutElement>();
-            temp.minHeight = temp.minHeight + 80;
+            LayoutElement itemLayoutElement = levelListItemScript.GetComponent<LayoutElement>();
+            itemLayoutElement.minHeight = itemLayoutElement.minHeight + 80;
             
             nextLevelButton = Instantiate(nextLevelButtonPrefab);
             nextLevelButton.transform.SetParent(gameObject.transform, false);
