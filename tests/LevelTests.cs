@@ -1,4 +1,4 @@
-// Jobs of a level's parts and the world around it: triggers with their hints and platforms, the cannon, and the
+// A level's parts and the world around it: triggers with their hints and platforms, the cannon, and the
 // background's day-night cycle and Earth/Mars switch.
 using System.Linq;
 using UnityEngine;
@@ -9,25 +9,25 @@ public class LevelTests
 	[Fact]
 	public void Trigger_FiresOnceWhenTheRocketTouchesIt_RemovesItsHint_AndStartsItsPlatform()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 4, 30f);
 			g.OpenLevel (1, 6);
-			Assert.Equal (2, JobSteps.Count ("Hint"));
+			Assert.Equal (2, PlayerSteps.Count ("Hint"));
 			Assert.Contains ("HintText: Touch this with the rocket", g.Screen ());
-			Transform platform = JobSteps.Shown ("MovingPlatform").transform;
+			Transform platform = PlayerSteps.Shown ("MovingPlatform").transform;
 			Vector3 waiting = platform.position;
 			g.Run ("frames 50");
 			Assert.Equal (waiting, platform.position);
 
-			Transform left = JobSteps.Shown ("TriggerGoodLeft").transform;
+			Transform left = PlayerSteps.Shown ("TriggerGoodLeft").transform;
 			g.Controller.rocket.RocketBody.transform.position = left.position;
 			g.Run ("frames 5");
-			Assert.Null (JobSteps.Shown ("TriggerGoodLeft"));
-			Assert.NotNull (JobSteps.Shown ("TriggerGoodRight"));
-			Assert.Equal (1, JobSteps.Count ("TriggerExplosionGood"));
-			Assert.Equal (1, JobSteps.Count ("Hint"));
+			Assert.Null (PlayerSteps.Shown ("TriggerGoodLeft"));
+			Assert.NotNull (PlayerSteps.Shown ("TriggerGoodRight"));
+			Assert.Equal (1, PlayerSteps.Count ("TriggerExplosionGood"));
+			Assert.Equal (1, PlayerSteps.Count ("Hint"));
 			g.Run ("frames 50");
-			Assert.Equal (1, JobSteps.Count ("TriggerExplosionGood"));
+			Assert.Equal (1, PlayerSteps.Count ("TriggerExplosionGood"));
 			Assert.NotEqual (waiting.x, platform.position.x);
 		}
 	}
@@ -35,9 +35,9 @@ public class LevelTests
 	[Fact]
 	public void Cannon_FiresABallAlongItsBarrelAfterItsDelay_ThenAtItsInterval()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Run ("frames 1");
-			Cannon cannon = JobSteps.Shown ("Cannon").GetComponent<Cannon> ();
+			Cannon cannon = PlayerSteps.Shown ("Cannon").GetComponent<Cannon> ();
 			g.Run ("frames " + (int)(cannon.delay / 0.02f - 2));
 			Assert.Empty (Balls (cannon));
 			g.Run ("frames 4");
@@ -61,31 +61,31 @@ public class LevelTests
 	[Fact]
 	public void Background_TurnsFromDayToNight_AndChapterTwoSwitchesToMarsAtTheSameHour()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Run ("frames 2");
-			Assert.NotNull (JobSteps.Shown ("MountainsEarthNear"));
-			Assert.Null (JobSteps.Shown ("MountainsMarsNear"));
-			Assert.NotNull (JobSteps.Shown ("SunTexture"));
-			Assert.Null (JobSteps.Shown ("MoonTexture"));
+			Assert.NotNull (PlayerSteps.Shown ("MountainsEarthNear"));
+			Assert.Null (PlayerSteps.Shown ("MountainsMarsNear"));
+			Assert.NotNull (PlayerSteps.Shown ("SunTexture"));
+			Assert.Null (PlayerSteps.Shown ("MoonTexture"));
 			float day = RenderSettings.ambientLight.r;
 
 			g.Run ("frames 5500");
-			Assert.Null (JobSteps.Shown ("SunTexture"));
-			Assert.NotNull (JobSteps.Shown ("MoonTexture"));
-			Assert.Equal (34, JobSteps.Shown ("MoonGlow").GetComponent<MeshFilter> ().sharedMesh.vertices.Length);
+			Assert.Null (PlayerSteps.Shown ("SunTexture"));
+			Assert.NotNull (PlayerSteps.Shown ("MoonTexture"));
+			Assert.Equal (34, PlayerSteps.Shown ("MoonGlow").GetComponent<MeshFilter> ().sharedMesh.vertices.Length);
 			Assert.True (RenderSettings.ambientLight.r < day - 0.4f, "ambient " + RenderSettings.ambientLight);
 
 			g.Controller.setBestLevelTime (1, 15, 30f);
 			g.Global.unLId.Add ("02-01");
 			g.OpenLevel (2, 1);
-			Assert.NotNull (JobSteps.Shown ("MountainsMarsNear"));
-			Assert.Null (JobSteps.Shown ("MountainsEarthNear"));
+			Assert.NotNull (PlayerSteps.Shown ("MountainsMarsNear"));
+			Assert.Null (PlayerSteps.Shown ("MountainsEarthNear"));
 			Assert.Equal (GameController.Background.Mars, g.Global.activeBckg);
 			SunScript mars = g.Controller.sunScriptMars;
 			Assert.True (mars.curTime / mars.dayNightLength > 0.85f);
 			g.Restart ();
 			g.Run ("frames 2");
-			Assert.NotNull (JobSteps.Shown ("MountainsMarsNear"));
+			Assert.NotNull (PlayerSteps.Shown ("MountainsMarsNear"));
 		}
 	}
 }

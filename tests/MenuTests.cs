@@ -1,4 +1,4 @@
-// Jobs of the menus: the start, settings, language, the chapter and level lists, failed settings.
+// The menus: the start, settings, language, the chapter and level lists, failed settings.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -8,9 +8,9 @@ public class MenuTests
 	[Fact]
 	public void FirstStart_ShowsMainMenuInSystemLanguage_AndWritesDefaultSettings()
 	{
-		using (Game g = JobSteps.NewGame (lang: "de_DE.UTF-8")) {
+		using (Game g = PlayerSteps.NewGame (lang: "de_DE.UTF-8")) {
 			Assert.Contains ("MessageText: Tippe, um fortzufahren", g.Run ("frames 5"));
-			Assert.NotNull (JobSteps.Shown ("PlayButton"));
+			Assert.NotNull (PlayerSteps.Shown ("PlayButton"));
 			Assert.True (File.Exists (Path.Combine (g.DataPath, "s.ser")));
 			Assert.True (File.Exists (Path.Combine (g.DataPath, "sb.ser")));
 			Global s = g.Global;
@@ -28,7 +28,7 @@ public class MenuTests
 	[Fact]
 	public void Settings_ChangedInThePanel_AreKeptAcrossARestart()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Run ("frames 2", "click SettingsButton", "frames 2", "click ShowFPSButton", "click ShowCompassButton", "click ControlsButton",
 				"click PausePositionButton", "dropdown TimerDropdown 1", "dropdown AntialiasingDropdown 3", "dropdown OrientationDropdown 2",
 				"slider MusicVolumeSlider 0.5", "slider SoundsVolumeSlider 0.25", "click BackButton");
@@ -49,7 +49,7 @@ public class MenuTests
 	[Fact]
 	public void LanguageButton_RelabelsTheGame_AndIsKept()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Run ("frames 2", "click SettingsButton", "frames 2");
 			Assert.Contains ("SettingsText: Настройки", g.Run ("click LanguageRuButton"));
 			Assert.Contains ("MessageText: Нажмите, чтобы продолжить", g.Run ("click BackButton"));
@@ -63,7 +63,7 @@ public class MenuTests
 	[Fact]
 	public void ChapterAndLevelLists_ShowProgress_AndOpenOnlyWhatIsEarned()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			string packs = g.Run ("frames 2", "click PlayButton");
 			Assert.Contains ("LevelPackCompleted: Levels completed: 0/16", packs);
 			Assert.Contains ("LevelPackCompleted#2: Levels completed: 0/15", packs);
@@ -85,20 +85,20 @@ public class MenuTests
 	[Fact]
 	public void BrokenSettings_ShowTheFailedPanel_TryAgainKeepsIt_CreateNewReachesTheMenu()
 	{
-		using (Game g = JobSteps.NewGame (prepare: dir => {
+		using (Game g = PlayerSteps.NewGame (prepare: dir => {
 			File.WriteAllText (Path.Combine (dir, "s.ser"), "broken");
 			File.WriteAllText (Path.Combine (dir, "sb.ser"), "broken");
 		})) {
 			Assert.Contains ("FailedLoadSettingsText: Failed to load the settings.", g.Run ("frames 2"));
-			Assert.Null (JobSteps.Shown ("PlayButton"));
+			Assert.Null (PlayerSteps.Shown ("PlayButton"));
 			g.Run ("click TryAgainButton");
-			Assert.NotNull (JobSteps.Shown ("FailedLoadSettingsPanel"));
+			Assert.NotNull (PlayerSteps.Shown ("FailedLoadSettingsPanel"));
 			Assert.Contains ("MessageText: Tap to continue", g.Run ("click CreateNewSettingsButton", "frames 2"));
-			Assert.Null (JobSteps.Shown ("FailedLoadSettingsPanel"));
-			Assert.NotNull (JobSteps.Shown ("PlayButton"));
+			Assert.Null (PlayerSteps.Shown ("FailedLoadSettingsPanel"));
+			Assert.NotNull (PlayerSteps.Shown ("PlayButton"));
 			g.Restart ();
 			g.Run ("frames 2");
-			Assert.Null (JobSteps.Shown ("FailedLoadSettingsPanel"));
+			Assert.Null (PlayerSteps.Shown ("FailedLoadSettingsPanel"));
 			Assert.True (g.Controller.globalLoaded);
 		}
 	}

@@ -1,4 +1,4 @@
-// Jobs of playing a level: landing, crashing, the tutorial, pause, hardcore mode and the rate dialog.
+// Playing a level: landing, crashing, the tutorial, pause, hardcore mode and the rate dialog.
 using System;
 using System.IO;
 using UnityEngine;
@@ -9,7 +9,7 @@ public class PlayTests
 	[Fact]
 	public void Landing_WinsWithABestTimeThatIsSaved_AndATapLoadsTheNextLevel()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 1, 30f);
 			g.Global.timerMode = TimerMode.Always;
 			Assert.Contains ("ToastText: Chapter \"1\" level 2 - \"Free fall\"", g.OpenLevel (1, 2));
@@ -33,7 +33,7 @@ public class PlayTests
 	[Fact]
 	public void TooHighSpeed_CrashesAndCountsAFail_AndATapRestartsTheLevel()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 1, 30f);
 			g.OpenLevel (1, 2);
 			string shown = g.Run ("hold A+D 150");
@@ -45,11 +45,11 @@ public class PlayTests
 			RocketScript rocket = g.Controller.rocket;
 			Assert.False (rocket.isRocketExploded);
 			Assert.Equal (g.Controller.RocketPosition.transform.position.y, rocket.RocketBody.transform.position.y, 0);
-			Assert.NotNull (JobSteps.Shown ("CountdownTimer"));
-			Assert.Null (JobSteps.Shown ("MessageText"));
+			Assert.NotNull (PlayerSteps.Shown ("CountdownTimer"));
+			Assert.Null (PlayerSteps.Shown ("MessageText"));
 
 			// A free fall onto the pad from where the rocket hangs over it is a hard landing.
-			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			g.WaitUntil (() => PlayerSteps.Shown ("CountdownTimer") == null);
 			g.FlyToPad (overPad: true);
 			Assert.Contains ("MessageText: Touch the screen to restart", g.Run ("frames 100"));
 			Assert.True (g.Controller.rocket.isRocketExploded);
@@ -70,7 +70,7 @@ public class PlayTests
 	[Fact]
 	public void Touchdown_ALittleTiltedSettlesAndWins_SteeplyTiltedTipsOver_TheHullIntoAPlatformSideCrashes()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 1, 30f);
 			g.OpenLevel (1, 2);
 			Vector3 pad = g.Controller.LandingSite.transform.position;
@@ -80,13 +80,13 @@ public class PlayTests
 			Assert.True (z < 1f || z > 359f, "tilt " + z);
 
 			g.Run ("touch 960 540");
-			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			g.WaitUntil (() => PlayerSteps.Shown ("CountdownTimer") == null);
 			Place (g, pad.x, pad.y, 58f);
 			g.WaitFor ("MessageText: Touch the screen to restart", 50);
 			Assert.False (g.Controller.isLevelWon);
 
 			g.Run ("touch 960 540");
-			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			g.WaitUntil (() => PlayerSteps.Shown ("CountdownTimer") == null);
 			RocketScript rocket = g.Controller.rocket;
 			Place (g, pad.x - 6, pad.y - 2, 0);
 			rocket.engineBlockRigidBody.velocity = new Vector2 (6, 0);
@@ -101,9 +101,9 @@ public class PlayTests
 	[Fact]
 	public void Tutorial_LeadsStepByStep_ShowsThePadAndEndsInAWin()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			Assert.Contains ("MessageText: Touch the left side of the screen to turn on the left engine", g.Run ("frames 2", "click PlayButton", "click LevelPackListItem", "click LevelListItem", "frames 5"));
-			Assert.Null (JobSteps.Shown ("CountdownTimer"));
+			Assert.Null (PlayerSteps.Shown ("CountdownTimer"));
 			Assert.Contains ("MessageText: Touch the right side of the screen to turn on the right engine", g.Run ("touch 400 540 3"));
 			Assert.Contains ("MessageText: Touch both sides of the screen to turn on both engines", g.Run ("touch 1500 540 3"));
 			Assert.Contains ("MessageText: Land the rocket here", g.Run ("touch 400 540 1500 540 3"));
@@ -123,7 +123,7 @@ public class PlayTests
 	[Fact]
 	public void Escape_PausesTheLevel_ResumeRestartAndMenuDoWhatTheySay()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 1, 30f);
 			g.OpenLevel (1, 2);
 			// A finger on each side of the screen fires both engines.
@@ -140,34 +140,34 @@ public class PlayTests
 			Assert.Equal (y, body.position.y);
 
 			g.Run ("click ResumeButton", "frames 50");
-			Assert.Null (JobSteps.Shown ("PausePanel"));
+			Assert.Null (PlayerSteps.Shown ("PausePanel"));
 			Assert.NotEqual (y, body.position.y);
 			g.Run ("press Escape", "press Escape");
-			Assert.Null (JobSteps.Shown ("PausePanel"));
+			Assert.Null (PlayerSteps.Shown ("PausePanel"));
 
 			g.Run ("press Escape", "click RestartButton");
-			Assert.Null (JobSteps.Shown ("PausePanel"));
+			Assert.Null (PlayerSteps.Shown ("PausePanel"));
 			Assert.Equal (g.Controller.RocketPosition.transform.position.y, g.Controller.rocket.RocketBody.transform.position.y, 0);
 			// Paused during the countdown and restarted: the old countdown ends there.
 			g.Run ("frames 10", "press Escape", "click RestartButton");
-			Assert.Equal (1, JobSteps.Count ("CountdownTimer"));
-			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			Assert.Equal (1, PlayerSteps.Count ("CountdownTimer"));
+			g.WaitUntil (() => PlayerSteps.Shown ("CountdownTimer") == null);
 			Assert.True (g.Controller.rocket.gameObject.activeSelf);
 
 			g.Run ("press Escape", "click RestartButton", "frames 10", "press Escape");
 			Assert.Contains ("MessageText: Tap to continue", g.Run ("click MenuButton"));
-			Assert.Equal (0, JobSteps.Count ("CountdownTimer"));
+			Assert.Equal (0, PlayerSteps.Count ("CountdownTimer"));
 			Assert.Equal (ScreenType.MainMenuScreen, g.Controller.currentScreen);
 			Assert.Equal (1f, Time.timeScale);
 
 			// Restart from the pause on the tutorial level: the countdown and both engines, no tutorial.
 			g.Run ("click PlayButton", "click LevelPackListItem", "click LevelListItem", "press Escape", "click RestartButton");
-			Assert.Null (JobSteps.Shown ("MessageText"));
-			Assert.NotNull (JobSteps.Shown ("CountdownTimer"));
-			g.WaitUntil (() => JobSteps.Shown ("CountdownTimer") == null);
+			Assert.Null (PlayerSteps.Shown ("MessageText"));
+			Assert.NotNull (PlayerSteps.Shown ("CountdownTimer"));
+			g.WaitUntil (() => PlayerSteps.Shown ("CountdownTimer") == null);
 			g.Run ("hold A+D 2");
 			Assert.True (g.Controller.rocket.isLeftEngineFiring && g.Controller.rocket.isRightEngineFiring);
-			Assert.Null (JobSteps.Shown ("MessageText"));
+			Assert.Null (PlayerSteps.Shown ("MessageText"));
 			g.Run ("press Escape", "click MenuButton", "press Escape");
 			Assert.True (Engine.QuitRequested);
 		}
@@ -176,9 +176,9 @@ public class PlayTests
 	[Fact]
 	public void HardcoreMode_UnlocksAfterTheLastLevel_DescribesItselfOnce_AndKeepsItsOwnRecords()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Run ("frames 2", "click PlayButton");
-			Assert.Null (JobSteps.Shown ("HardcoreButton"));
+			Assert.Null (PlayerSteps.Shown ("HardcoreButton"));
 			g.Controller.setBestLevelTime (1, 1, 30f);
 			g.Controller.setBestLevelTime (2, 15, 30f);
 			Assert.Contains ("HardcoreButtonLabel: Hardcore mode OFF", g.Run ("click BackButton", "click PlayButton"));
@@ -188,16 +188,16 @@ public class PlayTests
 			Assert.Contains ("LevelPackCompleted: Levels completed: 0/16", on);
 			Assert.True (g.Global.hardcore);
 			g.Run ("click OkButton", "frames 2");
-			Assert.Null (JobSteps.Shown ("HardcoreModeDescriptionPanel"));
+			Assert.Null (PlayerSteps.Shown ("HardcoreModeDescriptionPanel"));
 			string off = g.Run ("click HardcoreButton");
 			Assert.Contains ("HardcoreButtonLabel: Hardcore mode OFF", off);
 			Assert.Contains ("LevelPackCompleted: Levels completed: 1/16", off);
 			g.Run ("click HardcoreButton", "frames 2");
-			Assert.Null (JobSteps.Shown ("HardcoreModeDescriptionPanel"));
+			Assert.Null (PlayerSteps.Shown ("HardcoreModeDescriptionPanel"));
 
 			g.Run ("click LevelPackListItem", "click LevelListItem");
-			Assert.Null (JobSteps.Shown ("TutorialTouchPanel"));
-			Assert.NotNull (JobSteps.Shown ("CountdownTimer"));
+			Assert.Null (PlayerSteps.Shown ("TutorialTouchPanel"));
+			Assert.NotNull (PlayerSteps.Shown ("CountdownTimer"));
 			g.WaitForWin ();
 			Assert.True (g.Global.bestTimesLevelsHardcore ["01-01"] > 0);
 			Assert.Equal (30f, g.Global.bestTimesLevels ["01-01"]);
@@ -210,7 +210,7 @@ public class PlayTests
 	[Fact]
 	public void WinningLevelSevenOfChapterOne_AsksToRate_AndRateOpensTheStore()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Controller.setBestLevelTime (1, 6, 30f);
 			g.Global.unLId.Add ("01-07");
 			g.OpenLevel (1, 8);
@@ -225,7 +225,7 @@ public class PlayTests
 				Console.SetOut (stdout);
 			}
 			Assert.Contains ("OpenURL: market://details?id=", console.ToString ());
-			Assert.Null (JobSteps.Shown ("RateGamePanel"));
+			Assert.Null (PlayerSteps.Shown ("RateGamePanel"));
 			g.Restart ();
 			Assert.True (g.Global.showedRateDialog);
 		}

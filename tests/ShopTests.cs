@@ -1,4 +1,4 @@
-// Jobs of unlocking and buying: the next level by video, by the delayed button, by the campaign purchase, and the
+// Unlocking and buying: the next level by video, by the delayed button, by the campaign purchase, and the
 // workshop's skins.
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -11,7 +11,7 @@ public class ShopTests
 	/// </summary>
 	static Game AtUnlockPanel(bool noAds = false)
 	{
-		Game g = JobSteps.NewGame (noAds);
+		Game g = PlayerSteps.NewGame (noAds);
 		g.Controller.setBestLevelTime (1, 4, 30f);
 		g.OpenLevel (1, 6);
 		g.WaitForWin ();
@@ -25,7 +25,7 @@ public class ShopTests
 	{
 		Assert.Contains ("ToastText: Chapter \"1\" level 7 - \"Dormant danger\"", shown);
 		Assert.Equal (6, g.Controller.currentLevelId);
-		Assert.Null (JobSteps.Shown ("UnlockLevelPanelInGame"));
+		Assert.Null (PlayerSteps.Shown ("UnlockLevelPanelInGame"));
 		Assert.Contains ("01-06", g.Global.unLId);
 		Assert.Equal (0, g.Global.canUnL);
 	}
@@ -59,13 +59,13 @@ public class ShopTests
 		using (Game g = AtUnlockPanel ()) {
 			Assert.Contains ("PaymentDeclined", g.Run ("click UnlockCampaignButton", "frames 3"));
 			Assert.False (g.Global.LUnB);
-			Assert.NotNull (JobSteps.Shown ("UnlockLevelPanelInGame"));
+			Assert.NotNull (PlayerSteps.Shown ("UnlockLevelPanelInGame"));
 
 			StoreStandIn.ApproveNextPurchase ();
 			string shown = g.Run ("click UnlockCampaignButton", "frames 3");
 			Assert.True (g.Global.LUnB);
 			Assert.Contains ("ToastText: Chapter \"1\" level 7 - \"Dormant danger\"", shown);
-			Assert.Null (JobSteps.Shown ("UnlockLevelPanelInGame"));
+			Assert.Null (PlayerSteps.Shown ("UnlockLevelPanelInGame"));
 			g.Restart ();
 			Assert.True (g.Global.LUnB);
 		}
@@ -74,7 +74,7 @@ public class ShopTests
 	[Fact]
 	public void Workshop_CosmicSkin_IsOnlyKeptOnceChapterOneIsDone()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			string shown = g.Run ("frames 2", "click WorkshopButton", "frames 2");
 			Assert.Contains ("UsualSkinText: USUAL", shown);
 			Assert.Contains ("CosmicSkinText: COSMIC", shown);
@@ -85,7 +85,7 @@ public class ShopTests
 
 			g.Controller.setBestLevelTime (1, 15, 30f);
 			g.Run ("click UsualSkinButton", "click CosmicSkinButton");
-			Assert.Null (JobSteps.Shown ("CosmicSkinRequirementsText"));
+			Assert.Null (PlayerSteps.Shown ("CosmicSkinRequirementsText"));
 			Assert.Equal (RocketSkin.CosmicSkin, g.Global.rocketSkin);
 			g.Restart ();
 			Assert.DoesNotContain ("MessageText: Touch the screen to restart", g.Run ("frames 2"));
@@ -98,18 +98,18 @@ public class ShopTests
 	[Fact]
 	public void Workshop_TelekineticSkin_NeedsAPurchase_RefusedThenApproved()
 	{
-		using (Game g = JobSteps.NewGame ()) {
+		using (Game g = PlayerSteps.NewGame ()) {
 			g.Run ("frames 2", "click WorkshopButton", "frames 2");
 			Assert.Contains ("BuyTelekineticButtonLabel: Buy", g.Run ("click TelekineticSkinButton"));
 			Assert.Equal (RocketSkin.UsualSkin, g.Global.rocketSkin);
 			Assert.Contains ("PaymentDeclined", g.Run ("click BuyTelekineticButton"));
 			Assert.False (g.Global.TSB);
-			Assert.NotNull (JobSteps.Shown ("BuyTelekineticButton"));
+			Assert.NotNull (PlayerSteps.Shown ("BuyTelekineticButton"));
 
 			StoreStandIn.ApproveNextPurchase ();
 			g.Run ("click BuyTelekineticButton");
 			Assert.True (g.Global.TSB);
-			Assert.Null (JobSteps.Shown ("BuyTelekineticButton"));
+			Assert.Null (PlayerSteps.Shown ("BuyTelekineticButton"));
 			g.Run ("click TelekineticSkinButton");
 			Assert.Equal (RocketSkin.TelekineticSkin, g.Global.rocketSkin);
 			g.Restart ();

@@ -1,11 +1,11 @@
-// Steps the job tests share: a game started in English, waiting for what the screen shows, and reaching a level
-// through the menus as the player does.
+// Steps shared by the tests that play as the player does: a game started in English, waiting for what the
+// screen shows, and reaching a level through the menus.
 using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public static class JobSteps
+public static class PlayerSteps
 {
 	/// <summary>A fresh game started with LANG set to lang (English unless given); LANG is put back after.</summary>
 	public static Game NewGame(bool noAds = false, Action<string> prepare = null, string lang = "en_US.UTF-8")
